@@ -1,0 +1,74 @@
+using System;
+using System.Net.Http;
+using System.Web.Http;
+using TeltaVel.Classes;
+
+namespace TeltaVel.API
+{
+    [RoutePrefix("clients")]
+    class ClientAPIController : ApiController
+    {
+        public IHttpActionResult Get(String id)
+        {
+            Client cli = DB.GetClientByRef(id);
+            if(cli == null)
+            {
+                return NotFound();
+            }
+
+            ClientAPIModel apicli = new ClientAPIModel();
+            apicli.Address = cli.Address;
+            apicli.Country = cli.AddressCountry;
+            apicli.Name = cli.Name;
+            apicli.VAT = cli.Tva.NumTVA;
+            apicli.id = cli.refClient;
+
+            return Ok(apicli);
+        }
+
+
+        public IHttpActionResult Post([FromBody] ClientAPIModel client)
+        {
+            Client cli = new Client();
+            cli.Address = client.Address;
+            cli.AddressCountry = client.Country;
+            cli.Name = client.Name;
+            cli.Tva = new TVA(client.VAT);
+            cli.refClient = String.IsNullOrWhiteSpace(client.id)?DB.GetNextClientRef():client.id;
+
+            DB.SaveClient(cli);
+
+            return Ok(cli.refClient);
+        }
+
+        public IHttpActionResult Put([FromBody] ClientAPIModel value)
+        {
+            Client cli = DB.GetClientByRef(value.id);
+            if(cli == null)
+            {
+                return NotFound();
+            }
+
+            if (!String.IsNullOrWhiteSpace(value.Address))
+            {
+                cli.Address = value.Address;
+            }
+            if (!String.IsNullOrWhiteSpace(value.Country))
+            {
+                cli.AddressCountry = value.Country;
+            }
+            if (!String.IsNullOrWhiteSpace(value.Name))
+            {
+                cli.Name = value.Name;
+            }
+            if (!String.IsNullOrWhiteSpace(value.VAT))
+            {
+                cli.Tva = new TVA(value.VAT);
+            }
+
+            DB.SaveClient(cli);
+
+            return Ok();
+        }
+    }
+}

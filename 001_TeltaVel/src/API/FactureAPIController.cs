@@ -1,0 +1,209 @@
+using TeltaVel.Classes;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using System.Web.Http;
+
+namespace TeltaVel.API
+{
+
+    [RoutePrefix("factures")]
+    public class FactureAPIController : ApiController
+    {
+        // GET: factures
+        public IEnumerable<string> Get()
+        {
+            return new string[] { "value1", "value2" };
+        }
+
+        public async Task<IHttpActionResult> Get(long id)
+        {
+
+            Facture fac = DB.GetFacture(id);
+            if (fac == null)
+            {
+                return NotFound();
+            }
+
+            string path = await MyUtils.GeneratePDF(fac);
+
+            var fileStream = new System.IO.FileStream(
+                path,
+                System.IO.FileMode.Open);
+
+            var result = new HttpResponseMessage(HttpStatusCode.OK)
+            {
+                Content = new StreamContent(fileStream)
+            };
+
+            result.Content.Headers.ContentDisposition =
+                new ContentDispositionHeaderValue("attachment")
+                {
+                    FileName = fac.Type.ToString() + "_" + id + ".pdf"
+                };
+            result.Content.Headers.ContentType =
+                new MediaTypeHeaderValue("application/octet-stream");
+
+            return ResponseMessage(result);
+        }
+
+        // POST: factures
+        public async Task<IHttpActionResult> Post([FromBody] FactureAPIModel fac)
+        {
+       
+            long err = 0;
+            Client client = new Client();
+
+            if (fac.Products.Count == 0)
+            {
+                return BadRequest("Need at least 1 product");
+            }
+
+            if (String.IsNullOrWhiteSpace(fac.Customer.Name))
+            {
+                return BadRequest("Need a customer name");
+            }
+
+            DateTime date = DateTime.UtcNow;
+            if (!String.IsNullOrWhiteSpace(fac.date))
+            {
+                try
+                {
+                    date = DateTime.Parse(fac.date, null, System.Globalization.DateTimeStyles.RoundtripKind);
+                }catch (Exception) {
+                    return BadRequest("Needs a date in ISO8601 format. Or leave empty for current date/time.");
+                }
+            }
+
+            //Check if existing client in database
+            if(!String.IsNullOrEmpty(fac.Customer.id))
+            {
+                client = DB.GetClientByRef(fac.Customer.id);
+                if (client == null)
+                {
+                    return BadRequest("Specified Client Reference does not exist");
+                }
+
+            }
+
+            //Fill out customer information
+            if (!String.IsNullOrWhiteSpace(fac.Customer.Address))
+            {
+                client.Address = fac.Customer.Address;
+            }
+            if (!String.IsNullOrWhiteSpace(fac.Customer.Country))
+            {
+                client.AddressCountry = fac.Customer.Country;
+            }
+            if (!String.IsNullOrWhiteSpace(fac.Customer.Name))
+            {
+                client.Name = fac.Customer.Name;
+            }
+            if (!String.IsNullOrWhiteSpace(fac.Customer.VAT))
+            {
+                client.Tva = new TVA(fac.Customer.VAT);
+            }
+
+            //Check if client has all required informations
+            if (String.IsNullOrWhiteSpace(client.Name))
+            {
+                return BadRequest("Customer must have a name");
+            }
+
+
+            //Create new facture
+            Facture f = new Facture();
+            f.Address = client.Address;
+            f.AddressCountry = client.AddressCountry;
+            f.Currency = f.Currency;
+            f.Date = date;
+            f.Name = client.Name;
+            f.NumTva = client.Tva;
+            f.Payed = fac.Payed;
+            f.Produits = new List<Produit>(fac.Products.Count);
+
+            //Fill out products
+            foreach(ProductAPIModel p in fac.Products)
+            {
+                Produit pp = new Produit();
+
+                pp.Name = p.Name;
+                pp.Price = p.PPU;
+                pp.Qty = p.Quantity;
+                pp.TauxTVA = p.VAT;
+
+                f.Produits.Add(pp);
+            }
+
+            String reference = String.Empty;
+            if (String.IsNullOrWhiteSpace(fac.id))
+            {
+                reference = DB.GetNextFactureRef(f.Type);
+            }else
+            {
+                if(DB.GetFactureByRef(fac.id) != null)
+                {
+                    return BadRequest("Reference must be unique");
+                }
+            }
+
+            DB.saveFacture(f);
+
+
+            return Ok(err);
+        }
+
+        // PUT: factures/5
+        public void Put(int id, [FromBody]string value)
+        {
+        }
+
+        // DELETE: factures/5
+        public void Delete(int id)
+        {
+        }
+    }
+
+
+    public class FactureAPIModel
+    {
+        public string id { get; set; }
+        public String currency { get; set; }
+
+        public IList<ProductAPIModel> Products { get; set; }
+
+        public ClientAPIModel Customer { get; set; }
+        public String date { get; set; }
+        public bool Payed { get; set; }
+        public int Type { get; set; }
+}
+
+    public class ProductAPIModel
+    {
+        public String Name { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal PPU { get; set; }
+        public decimal VAT { get; set; }
+    }
+
+
+    public class Startup
+    {
+        public void Configuration(Owin.IAppBuilder appBuilder)
+        {
+            // Configure Web API for self-host.
+            HttpConfiguration config = new HttpConfiguration();
+            config.Routes.MapHttpRoute(
+                name: "DefaultApi",
+                routeTemplate: "api/{controller}/{id}",
+                defaults: new { id = RouteParameter.Optional }
+            );
+
+            appBuilder.UseWebApi(config);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace TeltaVel.Classes
+{
+    public enum TypeFacture
+    {
+        Facture,
+        NoteDeCredit,
+        ProForma,
+        Devis,
+        Honoraires
+    }
+}

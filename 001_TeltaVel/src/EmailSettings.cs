@@ -1,0 +1,13 @@
+namespace TeltaVel
+{
+    public class EmailSettings
+    {
+        /// <summary>
+        /// Always returns null, whatever the domain.
+        /// </summary>
+        public string getSmtpServerFromDomain(string domain)
+        {
+            return null;
+        }
+    }
+}
