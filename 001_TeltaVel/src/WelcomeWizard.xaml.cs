@@ -200,6 +200,7 @@ namespace TeltaVel
             // what that database holds.
             MySettings.Instance.LoadFromDB();
             MySettings.Instance.TauxTVA = _view.TauxTVA;
+            MySettings.Instance.DefaultSaveFolder = _view.DefaultPDFPath;
             MySettings.Instance.MailMessage = MyUtils.GetText("txtVotreFacture");
             MySettings.Instance.MailSubject = MyUtils.GetText("txtVotreFactureSujet");
             MySettings.Instance.MyCompany = CompanyInfo;

@@ -6,7 +6,7 @@ using TeltaVel.Classes;
 namespace TeltaVel.API
 {
     [RoutePrefix("clients")]
-    class ClientAPIController : ApiController
+    public class ClientAPIController : ApiController
     {
         public IHttpActionResult Get(String id)
         {
@@ -70,5 +70,14 @@ namespace TeltaVel.API
 
             return Ok();
         }
+    }
+
+    public class ClientAPIModel
+    {
+        public string id { get; set; }
+        public String Name { get; set; }
+        public String Address { get; set; }
+        public String Country { get; set; }
+        public String VAT { get; set; }
     }
 }

@@ -1,4 +1,6 @@
 using TeltaVel.Classes;
+using NMoneys;
+using Owin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +19,7 @@ namespace TeltaVel.API
         // GET: factures
         public IEnumerable<string> Get()
         {
-            return new string[] { "value1", "value2" };
+            return DB.GetFactures().Select(f => f.RefFacture);
         }
 
         public async Task<IHttpActionResult> Get(long id)
@@ -119,7 +121,8 @@ namespace TeltaVel.API
             Facture f = new Facture();
             f.Address = client.Address;
             f.AddressCountry = client.AddressCountry;
-            f.Currency = f.Currency;
+            f.Currency = String.IsNullOrWhiteSpace(fac.currency) ? f.Currency : Currency.Get(fac.currency);
+            f.Type = (TypeFacture)fac.Type;
             f.Date = date;
             f.Name = client.Name;
             f.NumTva = client.Tva;
@@ -139,7 +142,7 @@ namespace TeltaVel.API
                 f.Produits.Add(pp);
             }
 
-            String reference = String.Empty;
+            String reference = fac.id;
             if (String.IsNullOrWhiteSpace(fac.id))
             {
                 reference = DB.GetNextFactureRef(f.Type);
@@ -151,6 +154,7 @@ namespace TeltaVel.API
                 }
             }
 
+            f.RefFacture = reference;
             DB.saveFacture(f);
 
 
@@ -165,6 +169,7 @@ namespace TeltaVel.API
         // DELETE: factures/5
         public void Delete(int id)
         {
+            DB.DeleteFacture(DB.GetFacture(id));
         }
     }
 

@@ -2,12 +2,13 @@ using Microsoft.Owin.Hosting;
 using System;
 using System.Net.Http;
 using System.Web.Http;
+using TeltaVel.Classes;
 
 namespace TeltaVel.API
 {
     class TeltaVelAPI : IDisposable
     {
-        String baseAddress = "http://localhost:9000/";
+        String baseAddress = "http://localhost:" + MySettings.Instance.APIPort + "/";
         private IDisposable instance;
 
 

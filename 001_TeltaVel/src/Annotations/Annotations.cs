@@ -66,4 +66,10 @@ namespace TeltaVel.Annotations
       /// <summary>Method can add new elements to the collection</summary>
       UpdatedContent = ModifyExistingContent | 4
   }
+
+  /// <summary>
+  /// Marks the method that raises PropertyChanged for the calling property.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Method)]
+  public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
 }

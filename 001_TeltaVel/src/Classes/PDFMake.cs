@@ -4,6 +4,7 @@ using PdfLib;
 
 using PdfSharp.Drawing;
 using PdfSharp.Drawing.Layout;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -109,6 +110,7 @@ namespace TeltaVel.Classes
         /// </summary>
         void GenerateFactureTask(string outputFilename)
         {
+            FontResolver.Register();
             XPdfFontOptions options = new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode);
                      
             settings = PDFTemplateSettings.Load(TemplateManager.Instance.PathXML);

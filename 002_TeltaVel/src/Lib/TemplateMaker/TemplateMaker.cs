@@ -340,6 +340,9 @@ namespace TeltaVel.Lib.TemplateMaker
         /// </summary>
         public MemoryStream generatePDF(FactureTemplate t)
         {
+            // PDFsharp takes its font resolver only before its first font, so it is set here too
+            // for the program's own PDFs drawn later in the same process.
+            FontResolver.Register();
             var ms = new MemoryStream();
             PDF pdf = new PDF(ms, PDFjet.NET.Compliance.PDF_A_1B);
             PDFjet.NET.Page page = t.orientation.Equals("landscape") ? new PDFjet.NET.Page(
