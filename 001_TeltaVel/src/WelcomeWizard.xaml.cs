@@ -37,6 +37,7 @@ namespace TeltaVel
             InitializeComponent();
             _view = this.DataContext as WelcomeWizardVM;
             MySettings.LoadSettings();
+            _view.Lang = MySettings.Instance.Language;
             initSettingsFromDB();
         }
 

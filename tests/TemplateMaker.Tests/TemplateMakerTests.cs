@@ -49,6 +49,7 @@ public class TemplateMakerTests
             var xml = Path.GetTempFileName();
             zip.GetEntry("mappings.xml").ExtractToFile(xml, true);
             var settings = PDFTemplateSettings.Load(xml);
+            File.Delete(xml);
             var mapped = template.layout.Where(d => d.mapping != "").ToList();
             Assert.Equal("DejaVuSans", settings.Font);
             Assert.Equal(mapped.Select(d => d.mapping), settings.Positions.Keys);

@@ -125,6 +125,7 @@ namespace TeltaVel.API
             f.Type = (TypeFacture)fac.Type;
             f.Date = date;
             f.Name = client.Name;
+            f.RefClient = client.refClient;
             f.NumTva = client.Tva;
             f.Payed = fac.Payed;
             f.Produits = new List<Produit>(fac.Products.Count);

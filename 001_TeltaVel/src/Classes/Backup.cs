@@ -1,3 +1,4 @@
+using System.Data.SQLite;
 using System.IO;
 using System.IO.Compression;
 using System.Threading.Tasks;
@@ -29,6 +30,42 @@ namespace TeltaVel.Classes
                     File.Delete(copy);
                 }
             });
+        }
+
+        /// <summary>
+        /// Puts back the database from a zip that doBackup made, copying it into the database in
+        /// use through SQLite's online backup. Returns false, changing nothing, when the zip holds
+        /// no facturation.db.
+        /// </summary>
+        public static bool doRestore(string zipPath)
+        {
+            using (var zip = new ZipArchive(File.OpenRead(zipPath), ZipArchiveMode.Read))
+            {
+                var entry = zip.GetEntry("facturation.db");
+                if (entry == null)
+                    return false;
+                var copy = Path.GetTempFileName();
+                try
+                {
+                    using (var database = entry.Open())
+                    using (var file = File.Create(copy))
+                    {
+                        database.CopyTo(file);
+                    }
+                    using (var source = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = copy }.ToString()))
+                    using (var target = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = Path.Combine(DB.DBFolder, "facturation.db") }.ToString()))
+                    {
+                        source.Open();
+                        target.Open();
+                        source.BackupDatabase(target, "main", "main", -1, null, 0);
+                    }
+                }
+                finally
+                {
+                    File.Delete(copy);
+                }
+            }
+            return true;
         }
     }
 }

@@ -364,7 +364,7 @@ namespace TeltaVel.Classes
             var l = new Dictionary<string, string>
             {
                 {"NumFacture", c.RefFacture.Trim()},
-                {"Date", c.Date.ToString("dd/MM/yyyy")},
+                {"Date", c.Date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)},
                 {"TauxTVA", c.TauxTVA.ToString(CultureInfo.InvariantCulture)},
                 {"Paye", c.Payed.ToString(CultureInfo.InvariantCulture)},
                 {"Currency", c.Currency.AlphabeticCode},

@@ -82,7 +82,7 @@ namespace TeltaVel.Classes
             _file.WriteLine(logLine);
             _file.Flush();
 
-            return _file.ToString();
+            return logLine;
         }
 
         private const int WINDOWS_10_FALL_TO_WINDOW_11 = 22000;

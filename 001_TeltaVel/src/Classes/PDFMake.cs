@@ -416,7 +416,6 @@ namespace TeltaVel.Classes
             securitySettings.OwnerPassword = "OWNER_PASSWORD_PREFIX"+BitConverter.ToUInt64(randomBytes, 0).ToString();
 
             // Restrict some rights.
-            securitySettings.PermitAccessibilityExtractContent = false;
             securitySettings.PermitAnnotations = false;
             securitySettings.PermitAssembleDocument = false;
             securitySettings.PermitExtractContent = false;

@@ -211,16 +211,15 @@ namespace TeltaVel.Classes
 
                 var message = new MimeMessage();
                 message.From.Add(new MailboxAddress(MySettings.Instance.MailFrom, MySettings.Instance.MailFrom));
-                // Each comma-separated piece becomes one recipient exactly as written, without
-                // trimming.
+                // Each comma-separated piece is parsed as one recipient.
                 foreach(string destin in destination.Split(','))
                 {
-                    message.To.Add(new MailboxAddress(destin));
+                    message.To.Add(MailboxAddress.Parse(destin));
                 }
                 // Carbon copies go out as Bcc, and empty pieces are dropped.
                 foreach(string dest in MySettings.Instance.MailCarbonCopy.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    message.Bcc.Add(new MailboxAddress(dest));
+                    message.Bcc.Add(MailboxAddress.Parse(dest));
                 }
                 message.Subject = subj;
                 var bbodu = new BodyBuilder();

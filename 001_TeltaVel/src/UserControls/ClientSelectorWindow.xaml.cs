@@ -34,18 +34,14 @@ namespace TeltaVel.UserControls
 
         private void BtnNewClientClick(object sender, System.Windows.RoutedEventArgs e)
         {
-            var new_client = new Client();
-            new_client.Fill();
-            var form = new ClientForm(new_client) { Owner = Window.GetWindow(this), MaximumHeight = Application.Current.MainWindow.ActualHeight-10};
+            var form = new ClientWindow { Owner = Window.GetWindow(this), MaxHeight = Application.Current.MainWindow.ActualHeight-10};
 
             if (form.ShowDialog() == true)
             {
                 // Reloading creates new Client objects, so the saved client is found again by id.
-                // int.Parse or First throws if idSql is not a number or matches no reloaded
-                // client.
                 View.LoadClients();
                 lstClients.SelectedItem =
-                    View.Clients.First(c => c.Id == int.Parse(form.View.idSql));
+                    View.Clients.First(c => c.Id == form.ViewModel.Client.Id);
             }
         }
 
@@ -71,15 +67,14 @@ namespace TeltaVel.UserControls
             {
                 // The form edits a separate object built from the id, not the instance shown in
                 // the list.
-                var copy = new Client(View.SelectedClient.Id);
-                copy.Fill();
-                ClientForm form = new ClientForm(copy) { Owner = GetWindow(this), MaximumHeight = Application.Current.MainWindow.ActualHeight - 10 };
+                var copy = DB.GetClient(View.SelectedClient.Id);
+                ClientWindow form = new ClientWindow(copy) { Owner = GetWindow(this), MaxHeight = Application.Current.MainWindow.ActualHeight - 10 };
                 form.Style =  FindResource("CustomMetroWindow") as Style;
 
                 if (form.ShowDialog() == true)
                 {
                     View.LoadClients();
-                    lstClients.SelectedItem = View.Clients.First(c => c.Id == int.Parse(form.View.idSql));
+                    lstClients.SelectedItem = View.Clients.First(c => c.Id == form.ViewModel.Client.Id);
                 }
             }
         }

@@ -1,0 +1,176 @@
+using System;
+using System.Globalization;
+using System.Threading.Tasks;
+using System.Windows;
+using MahApps.Metro.Controls;
+using MailKit.Net.Smtp;
+using MailKit.Security;
+using MimeKit;
+using Ookii.Dialogs.Wpf;
+using TeltaVel.Classes;
+using TeltaVel.Views;
+using WPFLocalizeExtension.Engine;
+
+namespace TeltaVel
+{
+    /// <summary>
+    /// Interaction logic for OptionsWindow.xaml: the settings the program stores. Save writes the
+    /// general and e-mail values through MySettings.SaveSettings; the currency, company and
+    /// template windows, the Gmail sign-in and the erasing of data act at once.
+    /// </summary>
+    public partial class OptionsWindow : MetroWindow
+    {
+        private readonly OptionsWindowVM _view;
+
+        public OptionsWindow()
+        {
+            InitializeComponent();
+            _view = DataContext as OptionsWindowVM;
+            _view.Load(MySettings.Instance);
+
+            var mail = EmailConfig.getViewModel();
+            mail.EmailAuthentificationType = (int)MySettings.Instance.MailOAuth2System;
+            mail.MailServer = MySettings.Instance.MailServer;
+            mail.MailServerPort = MySettings.Instance.MailServerPort;
+            mail.MailServerSsl = MySettings.Instance.MailServerSsl;
+            mail.MailUsername = MySettings.Instance.MailUsername;
+            mail.MailPassword = MySettings.Instance.MailPassword;
+            mail.MailFrom = MySettings.Instance.MailFrom;
+            mail.MailUseExternalApp = MySettings.Instance.MailUseExternalApp;
+        }
+
+        private void btnBrowsePDFClick(object sender, RoutedEventArgs e)
+        {
+            var dialog = new VistaFolderBrowserDialog { SelectedPath = _view.DefaultSaveFolder, ShowNewFolderButton = true };
+            if (dialog.ShowDialog() == true)
+            {
+                _view.DefaultSaveFolder = dialog.SelectedPath;
+            }
+        }
+
+        /// <summary>
+        /// Stores the window's values; a new language applies to the open windows at once.
+        /// </summary>
+        private void btnSaveClick(object sender, RoutedEventArgs e)
+        {
+            _view.Save(MySettings.Instance);
+            var mail = EmailConfig.getViewModel();
+            MySettings.Instance.MailOAuth2System = (MySettings.OAuth2System)mail.EmailAuthentificationType;
+            MySettings.Instance.MailServer = mail.MailServer;
+            MySettings.Instance.MailServerPort = mail.MailServerPort;
+            MySettings.Instance.MailServerSsl = mail.MailServerSsl;
+            MySettings.Instance.MailUsername = mail.MailUsername;
+            MySettings.Instance.MailPassword = mail.MailPassword;
+            MySettings.Instance.MailFrom = mail.MailFrom;
+            MySettings.Instance.MailUseExternalApp = mail.MailUseExternalApp;
+            MySettings.Instance.SaveSettings();
+
+            LocalizeDictionary.Instance.Culture = CultureInfo.GetCultureInfo(MySettings.Instance.Language);
+            DialogResult = true;
+            Close();
+        }
+
+        /// <summary>
+        /// A pasted code that Google accepts switches the mail to Gmail (OAuth2Window stores the
+        /// tokens).
+        /// </summary>
+        private void btnGmailClick(object sender, RoutedEventArgs e)
+        {
+            var window = new OAuth2Window(MySettings.OAuth2System.Gmail) { Owner = this };
+            if (window.ShowDialog() == true)
+            {
+                EmailConfig.getViewModel().EmailAuthentificationType = (int)MySettings.OAuth2System.Gmail;
+            }
+        }
+
+        /// <summary>
+        /// Sends a test message from the sender address to itself with the account as shown,
+        /// through Gmail or the SMTP server.
+        /// </summary>
+        private void btnTestMailClick(object sender, RoutedEventArgs e)
+        {
+            var mail = EmailConfig.getViewModel();
+            try
+            {
+                if (mail.EmailAuthentificationType == (int)MySettings.OAuth2System.Gmail)
+                {
+                    new SendMailGMAIL().SendGmailTest(mail.MailFrom);
+                }
+                else
+                {
+                    using (var client = new SmtpClient())
+                    {
+                        client.Connect(mail.MailServer, mail.MailServerPort, mail.MailServerSsl ? SecureSocketOptions.Auto : SecureSocketOptions.None);
+                        if (!string.IsNullOrEmpty(mail.MailUsername))
+                            client.Authenticate(mail.MailUsername, mail.MailPassword);
+                        var message = new MimeMessage();
+                        message.From.Add(MailboxAddress.Parse(mail.MailFrom));
+                        message.To.Add(MailboxAddress.Parse(mail.MailFrom));
+                        message.Subject = MyUtils.GetText("txtEmailTestEmailTitle");
+                        message.Body = new TextPart("plain") { Text = MyUtils.GetText("txtEmailTestEmailContent") };
+                        client.Send(message);
+                        client.Disconnect(true);
+                    }
+                }
+                MessageBox.Show(MyUtils.GetText("txtEmailTestMessage"));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(MyUtils.GetText("txtErrorEmailCannotConnect") + "\n" + ex.Message);
+            }
+        }
+
+        private void btnCurrenciesClick(object sender, RoutedEventArgs e)
+        {
+            new CurrencySelectorWindow { Owner = this }.ShowDialog();
+        }
+
+        private void btnCompanyClick(object sender, RoutedEventArgs e)
+        {
+            var window = new CompanyInfoWindow { Owner = this };
+            window.uc.ViewModel.Load(MySettings.Instance.MyCompany);
+            window.ShowDialog();
+        }
+
+        /// <summary>
+        /// As after the wizard: an accepted template is stored in the settings, then exported and
+        /// installed off the UI thread.
+        /// </summary>
+        private async void btnTemplateClick(object sender, RoutedEventArgs e)
+        {
+            var etw = new EditTemplateWindow { Owner = this };
+            etw.templater.load(MySettings.Instance.MyTemplateJSON);
+            if (etw.ShowDialog() == true)
+            {
+                MySettings.Instance.MyTemplateJSON = etw.templater.save();
+                MySettings.Instance.SaveSettings();
+                await Task.Run(() =>
+                {
+                    etw.templater.export();
+                });
+            }
+        }
+
+        /// <summary>
+        /// Erases the data ticked, once confirmed. Erased settings are read again from the emptied
+        /// table and the window closes without saving over them.
+        /// </summary>
+        private void btnEraseClick(object sender, RoutedEventArgs e)
+        {
+            if (MessageBox.Show(MyUtils.GetText("msgBoxResetData"), MyUtils.GetText("txtDeleteWarningTitle"),
+                    MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
+                return;
+
+            if (_view.ResetFactures) DB.resetFactures();
+            if (_view.ResetProduits) DB.resetProduits();
+            if (_view.ResetCustomers) DB.resetCustomers();
+            MainWindowDataGrid.ViewModel?.LoadFactures();
+            if (_view.ResetSettings)
+            {
+                DB.resetSettings();
+                MySettings.LoadSettings();
+                Close();
+            }
+        }
+    }
+}
