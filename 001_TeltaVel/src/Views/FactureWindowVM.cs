@@ -180,7 +180,14 @@ namespace TeltaVel.Views
             OnPropertyChanged(nameof(Payed));
 
             Produits = new ObservableCollection<Produit>(f.Produits ?? new List<Produit>());
-            Produits.CollectionChanged += (s, e) => isDirty = true;
+            Produits.CollectionChanged += (s, e) =>
+            {
+                isDirty = true;
+                foreach (Produit p in e.NewItems ?? new Produit[0])
+                    p.PropertyChanged += (o, a) => isDirty = true;
+            };
+            foreach (var p in Produits)
+                p.PropertyChanged += (o, a) => isDirty = true;
             Filter();
         }
 
