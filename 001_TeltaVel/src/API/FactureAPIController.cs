@@ -125,7 +125,7 @@ namespace TeltaVel.API
             f.Type = (TypeFacture)fac.Type;
             f.Date = date;
             f.Name = client.Name;
-            f.RefClient = client.refClient;
+            f.RefClient = client.refClient ?? String.Empty;
             f.NumTva = client.Tva;
             f.Payed = fac.Payed;
             f.Produits = new List<Produit>(fac.Products.Count);
