@@ -58,6 +58,20 @@ namespace TeltaVel.Tests
                 Assert.Equal(HttpStatusCode.OK, pdf.StatusCode);
                 Assert.Equal("%PDF", Encoding.ASCII.GetString(await pdf.Content.ReadAsByteArrayAsync(), 0, 4));
 
+                // A given reference is used once; an unknown customer reference is refused.
+                invoice.id = "API-7";
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsJsonAsync("FactureAPI", invoice)).StatusCode);
+                Assert.Equal(2, DB.GetFactureByRef("API-7").Produits.Count);
+                Assert.Equal(HttpStatusCode.BadRequest, (await http.PostAsJsonAsync("FactureAPI", invoice)).StatusCode);
+                // A customer not in the file: the invoice is still drawn as a PDF.
+                invoice.id = "API-8";
+                invoice.Customer = new ClientAPIModel { Name = "Walk-in" };
+                Assert.Equal(HttpStatusCode.OK, (await http.PostAsJsonAsync("FactureAPI", invoice)).StatusCode);
+                Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("FactureAPI/" + DB.GetFactureByRef("API-8").Id)).StatusCode);
+                invoice.id = null;
+                invoice.Customer.id = "nobody";
+                Assert.Equal(HttpStatusCode.BadRequest, (await http.PostAsJsonAsync("FactureAPI", invoice)).StatusCode);
+
                 Assert.True((await http.DeleteAsync("FactureAPI/" + saved.Id)).IsSuccessStatusCode);
                 Assert.Null(DB.GetFacture(saved.Id));
 
