@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
 using MahApps.Metro.Controls;
-using MailKit.Net.Smtp;
-using MailKit.Security;
 using MimeKit;
 using Ookii.Dialogs.Wpf;
 using TeltaVel.Classes;
@@ -98,19 +96,12 @@ namespace TeltaVel
                 }
                 else
                 {
-                    using (var client = new SmtpClient())
-                    {
-                        client.Connect(mail.MailServer, mail.MailServerPort, mail.MailServerSsl ? SecureSocketOptions.Auto : SecureSocketOptions.None);
-                        if (!string.IsNullOrEmpty(mail.MailUsername))
-                            client.Authenticate(mail.MailUsername, mail.MailPassword);
-                        var message = new MimeMessage();
-                        message.From.Add(MailboxAddress.Parse(mail.MailFrom));
-                        message.To.Add(MailboxAddress.Parse(mail.MailFrom));
-                        message.Subject = MyUtils.GetText("txtEmailTestEmailTitle");
-                        message.Body = new TextPart("plain") { Text = MyUtils.GetText("txtEmailTestEmailContent") };
-                        client.Send(message);
-                        client.Disconnect(true);
-                    }
+                    var message = new MimeMessage();
+                    message.From.Add(MailboxAddress.Parse(mail.MailFrom));
+                    message.To.Add(MailboxAddress.Parse(mail.MailFrom));
+                    message.Subject = MyUtils.GetText("txtEmailTestEmailTitle");
+                    message.Body = new TextPart("plain") { Text = MyUtils.GetText("txtEmailTestEmailContent") };
+                    MyUtils.SendSmtp(message, mail.MailServer, mail.MailServerPort, mail.MailServerSsl, mail.MailUsername, mail.MailPassword);
                 }
                 MessageBox.Show(MyUtils.GetText("txtEmailTestMessage"));
             }

@@ -52,11 +52,9 @@ namespace TeltaVel.Classes
                     {
                         database.CopyTo(file);
                     }
-                    using (var source = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = copy }.ToString()))
-                    using (var target = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = Path.Combine(DB.DBFolder, "facturation.db") }.ToString()))
+                    using (var source = SQLiteDatabase.Open(copy))
+                    using (var target = SQLiteDatabase.Open(Path.Combine(DB.DBFolder, "facturation.db")))
                     {
-                        source.Open();
-                        target.Open();
                         source.BackupDatabase(target, "main", "main", -1, null, 0);
                     }
                 }

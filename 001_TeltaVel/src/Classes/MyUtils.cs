@@ -147,13 +147,22 @@ namespace TeltaVel.Classes
             body.Attachments.Add(file);
             mail.Body = body.ToMessageBody();
 
+            SendSmtp(mail, settings.MailServer, settings.MailServerPort, settings.MailServerSsl,
+                settings.MailUsername, settings.MailPassword);
+        }
+
+        /// <summary>
+        /// Sends through an SMTP server: SSL on lets MailKit pick it, off sends in clear; it logs in
+        /// only when a user name is given.
+        /// </summary>
+        public static void SendSmtp(MimeMessage mail, string server, int port, bool ssl, string user, string password)
+        {
             using (var client = new SmtpClient())
             {
-                client.Connect(settings.MailServer, settings.MailServerPort,
-                    settings.MailServerSsl ? SecureSocketOptions.Auto : SecureSocketOptions.None);
-                if (!string.IsNullOrEmpty(settings.MailUsername))
+                client.Connect(server, port, ssl ? SecureSocketOptions.Auto : SecureSocketOptions.None);
+                if (!string.IsNullOrEmpty(user))
                 {
-                    client.Authenticate(settings.MailUsername, settings.MailPassword);
+                    client.Authenticate(user, password);
                 }
                 client.Send(mail);
                 client.Disconnect(true);

@@ -33,7 +33,7 @@ namespace TeltaVel.Classes
             }
         }
 
-        static SQLiteConnection Open(string path)
+        internal static SQLiteConnection Open(string path)
         {
             var connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = path }.ToString());
             connection.Open();
