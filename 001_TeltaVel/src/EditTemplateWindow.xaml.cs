@@ -80,6 +80,7 @@ namespace TeltaVel
 
 
             TeltaVel.CompanyInfoWindow companyTemplateWindow = new TeltaVel.CompanyInfoWindow();
+            companyTemplateWindow.uc.ViewModel.Load(TeltaVel.Classes.MySettings.Instance.MyCompany);
             if (companyTemplateWindow.ShowDialog() != true) return;
             MyCompanyInfoModel myCompany = companyTemplateWindow.uc.ViewModel.Save();
 
@@ -193,6 +194,7 @@ namespace TeltaVel
             {
                 TeltaVel.Server.TemplateMaker.FactoryTemplate factoryTemplate = templateSelectorWindow.uc.ViewModel.SelectedTemplate;
                 templater.Create(factoryTemplate.JSON, TeltaVel.Classes.MySettings.Instance.MyCompany);
+                _isDirty = true;
             }
         }
 
@@ -623,8 +625,8 @@ namespace TeltaVel
                     if (uiElement.GetType() == typeof(Rectangle))
                     {
                         Rectangle rect = uiElement as Rectangle;
-                        string colorString = Templater.colorToString(((SolidColorBrush) (rect.Fill)).Color);
-                        if (colorChange.ContainsKey(colorString))
+                        string colorString = rect.Fill is SolidColorBrush ? Templater.colorToString(((SolidColorBrush) (rect.Fill)).Color) : null;
+                        if (colorString != null && colorChange.ContainsKey(colorString))
                         {
                             rect.Fill = new SolidColorBrush(Templater.StringToColor(colorChange[colorString]));
                         }

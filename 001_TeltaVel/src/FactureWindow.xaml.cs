@@ -204,7 +204,7 @@ namespace TeltaVel
         {
             var w = new VistaSaveFileDialog
             {
-                FileName = MyUtils.GetDocumentType(ViewModel.Facture.Type) + ' ' + ViewModel.Facture.RefFacture + ".pdf",
+                FileName = MyUtils.GetDocumentType(ViewModel.Facture.Type) + ' ' + ViewModel.Reference + ".pdf",
                 DefaultExt = ".pdf",
                 Filter = "PDF documents (.pdf)|*.pdf"
             };

@@ -69,6 +69,7 @@ namespace TeltaVel
                 var selectIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selecTemp);
                 this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selecTemp);
                 this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectIndex, selecTemp);
+                this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selecTemp;
             }
         }
 

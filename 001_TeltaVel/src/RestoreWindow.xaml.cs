@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows;
 using Microsoft.Win32;
 using TeltaVel.Classes;
@@ -33,10 +34,10 @@ namespace TeltaVel
 
         /// <summary>
         /// A zip without a database, or a file that can't be read as a backup, is refused and
-        /// the data stays as it was. After a restore the settings and the main list are read
-        /// again from the restored database.
+        /// the data stays as it was. After a restore the settings, the installed template and the
+        /// main list are read again from the restored database.
         /// </summary>
-        private void btnRestoreClick(object sender, RoutedEventArgs e)
+        private async void btnRestoreClick(object sender, RoutedEventArgs e)
         {
             bool restored;
             try
@@ -57,6 +58,10 @@ namespace TeltaVel
             if (dbMigration.CheckIfMigrationNeeded())
                 new DatabaseUpdateWindow().ShowDialog();
             MySettings.Instance.LoadFromDB();
+            // The restored layout is installed in place of the old one, as at start-up.
+            if (File.Exists(TemplateManager.Instance.PathXML))
+                File.Delete(TemplateManager.Instance.PathXML);
+            await TemplateManager.Init();
             MainWindowDataGrid.ViewModel?.LoadFactures();
             MessageBox.Show(MyUtils.GetText("txtRestoreSuccess"));
             Close();

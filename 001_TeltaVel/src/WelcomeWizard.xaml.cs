@@ -137,6 +137,7 @@ namespace TeltaVel
                 var NewDBPath = Path.Combine(_view.DBPath, "facturation.db");
 
                 MySettings.Instance.DataFolder = _view.DBPath;
+                MySettings.Instance.LoadFromDB();
 
                 // An existing database is never overwritten. Only a missing one is copied from the
                 // install folder.

@@ -2,10 +2,13 @@
 // (not to be had here): it only shows the crash entry it is handed.
 using System.Windows.Forms;
 
-static class Program
+namespace CallatorBugReporter
 {
-    static void Main(string[] args)
+    static class Program
     {
-        MessageBox.Show(string.Join(" ", args), "CallatorBugReporter");
+        static void Main(string[] args)
+        {
+            MessageBox.Show(string.Join(" ", args), "CallatorBugReporter");
+        }
     }
 }

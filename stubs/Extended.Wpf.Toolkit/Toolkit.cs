@@ -130,14 +130,12 @@ namespace Xceed.Wpf.Toolkit
         public static readonly DependencyProperty SelectedColorProperty = DependencyProperty.Register(
             nameof(SelectedColor), typeof(Color?), typeof(ColorPicker),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
-                (d, e) => ((ColorPicker)d).OnSelectedColorChanged((Color?)e.OldValue, (Color?)e.NewValue)));
+                (d, e) => ((ColorPicker)d).OnSelectedColorChanged((Color?)e.NewValue)));
 
         public ColorPicker()
         {
             Content = new Border { Height = 16, MinWidth = 16 };
         }
-
-        public event RoutedPropertyChangedEventHandler<Color?> SelectedColorChanged;
 
         public Color? SelectedColor
         {
@@ -159,10 +157,9 @@ namespace Xceed.Wpf.Toolkit
             }
         }
 
-        private void OnSelectedColorChanged(Color? oldColor, Color? newColor)
+        private void OnSelectedColorChanged(Color? newColor)
         {
             ((Border)Content).Background = newColor == null ? null : new SolidColorBrush(newColor.Value);
-            SelectedColorChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<Color?>(oldColor, newColor));
         }
     }
 }

@@ -11,11 +11,8 @@ namespace Ghostscript.NET
     /// <summary>Names the Ghostscript library; here gs on the PATH runs instead.</summary>
     public class GhostscriptVersionInfo
     {
-        public string DllPath { get; }
-
         public GhostscriptVersionInfo(string dllPath)
         {
-            DllPath = dllPath;
         }
     }
 

@@ -13,13 +13,6 @@ namespace System.Windows.Controls
 {
     public class PopulatingEventArgs : EventArgs
     {
-        public PopulatingEventArgs(string parameter)
-        {
-            Parameter = parameter;
-        }
-
-        public string Parameter { get; }
-
         /// <summary>Set by a handler that fills ItemsSource later and then calls PopulateComplete.</summary>
         public bool Cancel { get; set; }
     }
@@ -86,7 +79,7 @@ namespace System.Windows.Controls
             {
                 if (_settingText) return;
                 SetCurrentValue(TextProperty, _text.Text);
-                var args = new PopulatingEventArgs(_text.Text);
+                var args = new PopulatingEventArgs();
                 Populating?.Invoke(this, args);
                 if (!args.Cancel)
                     PopulateComplete();

@@ -1,6 +1,6 @@
 // Stand-in for the EU VIES checkVat SOAP service (not reachable here), for tries on 127.0.0.1: it
-// answers checkVat, calling a number valid when it is 8 to 12 digits. Point the program's
-// checkVatPortType endpoint at it (App.config).
+// answers checkVat, calling a number valid when it is 8 to 12 digits, and discloses no name or
+// address ("---"). Point the program's checkVatPortType endpoint at it (App.config).
 using System;
 using System.Linq;
 using System.Net;
@@ -39,8 +39,8 @@ namespace VatService
                             new XElement(t + "vatNumber", number),
                             new XElement(t + "requestDate", DateTime.Today.ToString("yyyy-MM-dd")),
                             new XElement(t + "valid", valid ? "true" : "false"),
-                            new XElement(t + "name", valid ? "Company " + country + number : "---"),
-                            new XElement(t + "address", valid ? "1 Main Street" : "---")))));
+                            new XElement(t + "name", "---"),
+                            new XElement(t + "address", "---")))));
                 var bytes = Encoding.UTF8.GetBytes(answer.ToString(SaveOptions.DisableFormatting));
                 context.Response.ContentType = "text/xml; charset=utf-8";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);

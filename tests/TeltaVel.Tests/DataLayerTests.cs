@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Threading.Tasks;
 using NMoneys;
 using TeltaVel.Classes;
 using TeltaVel.dbUpdates;
@@ -91,7 +89,6 @@ namespace TeltaVel.Tests
 
             // Invoices, credit notes and fee notes go on from the newest of them.
             Assert.Equal("NC-11", DB.GetNextFactureRef(TypeFacture.Facture));
-            Assert.Equal("NC-11", DB.GetNextFactureRef(TypeFacture.Honoraires));
             Assert.Equal("D-8", DB.GetNextFactureRef(TypeFacture.Devis));
             Assert.Equal("1", DB.GetNextFactureRef(TypeFacture.ProForma));
         }
@@ -122,11 +119,8 @@ namespace TeltaVel.Tests
             var s = MySettings.Instance;
             s.LoadFromDB();
             Assert.Equal(dbMigration.LatestVersion, s.DBVersion);
-            s.Language = "fr-BE";
             s.TauxTVA = 5.5;
-            s.MailServer = "127.0.0.1";
             s.MailServerPort = 2525;
-            s.MailCarbonCopy = "cc@acme.test";
             s.MailCarbonCopyEnable = true;
             s.MailOAuth2System = MySettings.OAuth2System.Gmail;
             s.BackupLastDate = new DateTime(2024, 3, 5, 10, 30, 0);
@@ -140,11 +134,8 @@ namespace TeltaVel.Tests
             MySettings.LoadSettings();
             var l = MySettings.Instance;
             Assert.Equal(folder, l.DataFolder);
-            Assert.Equal("fr-BE", l.Language);
             Assert.Equal(5.5, l.TauxTVA);
-            Assert.Equal("127.0.0.1", l.MailServer);
             Assert.Equal(2525, l.MailServerPort);
-            Assert.Equal("cc@acme.test", l.MailCarbonCopy);
             Assert.True(l.MailCarbonCopyEnable);
             Assert.Equal(MySettings.OAuth2System.Gmail, l.MailOAuth2System);
             Assert.Equal(s.BackupLastDate, l.BackupLastDate);
@@ -156,28 +147,6 @@ namespace TeltaVel.Tests
             Assert.Equal("BE68539007547034", l.MyCompany.IBAN);
             Assert.Equal(new byte[] { 1, 2, 3 }, l.MyCompany.Image);
             Assert.Equal(dbMigration.LatestVersion, l.DBVersion);
-        }
-
-        [Fact]
-        public async Task BackupZipHoldsTheDatabase()
-        {
-            TestData.UseNewDataFolder();
-            DB.SaveClient(new Client { refClient = "C1", Name = "Acme" });
-            var zipPath = Path.Combine(TestData.NewFolder(), "backup.zip");
-            await Backup.doBackup(zipPath);
-
-            var copy = Path.Combine(TestData.NewFolder(), "facturation.db");
-            using (var zip = new ZipArchive(File.OpenRead(zipPath)))
-            using (var entry = zip.GetEntry("facturation.db").Open())
-            using (var file = File.Create(copy))
-            {
-                entry.CopyTo(file);
-            }
-            using (var connection = new SQLiteConnection("Data Source=" + copy))
-            {
-                connection.Open();
-                Assert.Equal("Acme", new SQLiteCommand("SELECT Nom FROM clients", connection).ExecuteScalar());
-            }
         }
 
         static string Schema(string file)

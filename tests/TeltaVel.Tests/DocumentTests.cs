@@ -101,7 +101,7 @@ namespace TeltaVel.Tests
             s.MailCarbonCopy = "archive@acme.test";
             s.MailCarbonCopyEnable = true;
 
-            MyUtils.SendEmail(f, "boss@globex.test,accounts@globex.test", "Invoice F-8", "Please find our invoice.");
+            MyUtils.SendEmail(f, "boss@globex.test,accounts@globex.test", "Invoice F-8", "Please find our R&D <brewing> invoice.");
 
             var (recipients, data) = await received;
             listener.Stop();
@@ -110,7 +110,8 @@ namespace TeltaVel.Tests
             Assert.Equal("shop@acme.test", message.From.Mailboxes.Single().Address);
             Assert.Equal(new[] { "boss@globex.test", "accounts@globex.test" }, message.To.Mailboxes.Select(m => m.Address));
             Assert.Equal(new[] { "boss@globex.test", "accounts@globex.test", "archive@acme.test" }, recipients);
-            Assert.Contains("Please find our invoice.", message.HtmlBody);
+            Assert.Contains("Please find our R&amp;D &lt;brewing&gt; invoice.", message.HtmlBody);
+            Assert.Equal("Please find our R&D <brewing> invoice.", message.TextBody);
             var pdf = (MimePart)message.Attachments.Single();
             Assert.Equal("Invoice F-8.pdf", pdf.FileName);
             var bytes = new MemoryStream();
@@ -157,22 +158,33 @@ namespace TeltaVel.Tests
         [Fact]
         public async Task SerialRefusedByTheLicenceServerLeavesTheDemo()
         {
-            TestData.NewFolder();
+            var folder = TestData.UseNewDataFolder();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
             listener.Stop();
             var server = LicenceServer.Program.Start(url);
+            var shipped = WebAPI.LicenceServerUrl;
             WebAPI.LicenceServerUrl = url;
+            try
+            {
+                await Assert.ThrowsAsync<LicenceErrorException>(() => WebAPI.ValidateSerial("ABCD-1234", MySettings.getUUID()));
 
-            await Assert.ThrowsAsync<LicenceErrorException>(() => WebAPI.ValidateSerial("ABCD-1234", MySettings.getUUID()));
-            Assert.True(MyUtils.isShowTeaser());
+                // The wizard records a serial it never checked as not demo; the start-up check takes that back.
+                MySettings.Instance.Register("ABCD-1234", false);
+                await MyUtils.LicenceUpdate();
+                Assert.True(MyUtils.isShowTeaser());
 
-            // The wizard records a serial it never checked as not demo; the start-up check takes that back.
-            MySettings.Instance.Register("ABCD-1234", false);
-            await MyUtils.LicenceUpdate();
-            Assert.True(MyUtils.isShowTeaser());
-            server.Stop();
+                // A hand-edited settings file, reloaded by "reset settings", doesn't end the demo either.
+                File.WriteAllLines(MyUtils.GetFileName("settings.txt"), new[] { "DataFolder=" + folder, "Language=en", "Serial=ABCD-1234", "IsDemo=False" });
+                MySettings.LoadSettings();
+                Assert.True(MyUtils.isShowTeaser());
+            }
+            finally
+            {
+                WebAPI.LicenceServerUrl = shipped;
+                server.Stop();
+            }
         }
     }
 }

@@ -9,8 +9,9 @@ namespace TeltaVel.Classes
 {
     /// <summary>
     /// The program's settings. What is needed before the database can be opened (DataFolder,
-    /// Language) and the licence (Serial, IsDemo) live in a small file in the user's application
-    /// data; the rest lives in the database's Settings table, written by DB.SaveSettings.
+    /// Language) and the licence's Serial live in a small file in the user's application data;
+    /// IsDemo is only what the licence server answered in this run. The rest lives in the
+    /// database's Settings table, written by DB.SaveSettings.
     /// </summary>
     public class MySettings
     {
@@ -80,11 +81,11 @@ namespace TeltaVel.Classes
 
         /// <summary>
         /// Makes a new Instance from the file in the application data, then from the database when
-        /// the data folder holds one.
+        /// the data folder holds one. IsDemo is kept from the running Instance.
         /// </summary>
         public static void LoadSettings()
         {
-            var settings = new MySettings();
+            var settings = new MySettings { IsDemo = Instance.IsDemo };
             if (File.Exists(LocalFile))
             {
                 var values = File.ReadAllLines(LocalFile).Where(l => l.Contains("="))
@@ -92,7 +93,6 @@ namespace TeltaVel.Classes
                 settings.DataFolder = values["DataFolder"];
                 settings.Language = values["Language"];
                 settings.Serial = values["Serial"];
-                settings.IsDemo = bool.Parse(values["IsDemo"]);
             }
             Instance = settings;
             settings.LoadFromDB();
@@ -104,8 +104,7 @@ namespace TeltaVel.Classes
             {
                 "DataFolder=" + DataFolder,
                 "Language=" + Language,
-                "Serial=" + Serial,
-                "IsDemo=" + IsDemo
+                "Serial=" + Serial
             });
         }
 

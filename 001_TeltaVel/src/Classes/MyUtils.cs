@@ -127,7 +127,7 @@ namespace TeltaVel.Classes
             GeneratePDF(f, file).Wait();
 
             var html = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "email.html"));
-            html = html.Replace("[[MESSAGE]]", message);
+            html = html.Replace("[[MESSAGE]]", System.Net.WebUtility.HtmlEncode(message));
 
             var mail = new MimeMessage();
             mail.From.Add(new MailboxAddress(settings.MailFrom, settings.MailFrom));

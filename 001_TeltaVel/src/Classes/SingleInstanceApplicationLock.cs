@@ -17,8 +17,6 @@ namespace TeltaVel.Classes
         public SingleInstanceApplicationLock()
         {
             _lockFilePath = MyUtils.GetFileName("TeltaVel.lock");
-            if (File.Exists(_lockFilePath))
-                File.Delete(_lockFilePath);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace TeltaVel.Views
     {
         private int _emailAuthentificationType;
         private string _mailServer;
-        private int _mailServerPort;
+        private int _mailServerPort = 587;
         private bool _mailServerSsl;
         private string _mailUsername;
         private string _mailPassword;
