@@ -88,8 +88,8 @@ namespace TemplateMaker.Tests
             var templates = FactoryTemplateLoader.Fetch(Catalogue).ToList();
             Assert.All(templates, t => Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, t.PreviewImage.Take(4)));
             var again = FactoryTemplateLoader.Fetch(FactoryTemplateLoader.Save(templates));
-            Assert.Equal(templates.Select(t => t.Name + t.JSON + string.Join(",", t.Keywords) + Convert.ToBase64String(t.PreviewImage)),
-                again.Select(t => t.Name + t.JSON + string.Join(",", t.Keywords) + Convert.ToBase64String(t.PreviewImage)));
+            Func<FactoryTemplate, string> whole = t => t.Name + t.JSON + string.Join(",", t.Keywords) + Convert.ToBase64String(t.PreviewImage);
+            Assert.Equal(templates.Select(whole), again.Select(whole));
         }
     }
 }
