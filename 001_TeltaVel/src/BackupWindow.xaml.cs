@@ -53,7 +53,15 @@ namespace TeltaVel
 
       // The file name includes the date and time, so each backup gets a new file. The month has no
       // leading zero.
-      await Backup.doBackup(Path.Combine(_view.FilePath, "teltavel_" + DateTime.Now.ToString("yyyy-M-dd--HH-mm-ss") + ".zip"));
+      try
+      {
+        await Backup.doBackup(Path.Combine(_view.FilePath, "teltavel_" + DateTime.Now.ToString("yyyy-M-dd--HH-mm-ss") + ".zip"));
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(MyUtils.GetText("txtErrorUnknown") + Environment.NewLine + ex.Message);
+        return;
+      }
 
       var settings = MySettings.Instance;
       // The date and folder are only saved after the backup await finishes without an exception.

@@ -19,9 +19,8 @@ namespace TeltaVel
         public CurrencySelectorWindow()
         {
             InitializeComponent();
-            // Every NMoneys currency code in alphabetical order, including codes already in
-            // CurrenciesToShow.
-            _obsAvailable = new ObservableCollection<string>(Currency.FindAll().OrderBy(a => a.AlphabeticCode).Select(b => b.AlphabeticCode).ToList());
+            // Every NMoneys currency code not already in CurrenciesToShow, in alphabetical order.
+            _obsAvailable = new ObservableCollection<string>(Currency.FindAll().OrderBy(a => a.AlphabeticCode).Select(b => b.AlphabeticCode).Except(MySettings.Instance.CurrenciesToShow).ToList());
             _obsSelected = new ObservableCollection<string>(MySettings.Instance.CurrenciesToShow);
 
             lstAvailable.DataContext = this;

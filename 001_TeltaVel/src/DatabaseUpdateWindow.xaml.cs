@@ -28,40 +28,48 @@ namespace TeltaVel
 
         public async void DoWork()
         {
-            _view.CurrentStep = 0;
-            _view.TotalSteps = 1;
-            int migs = dbMigration.GetNumberOfMigrations();
-            // One extra step for the backup, e.g. 3 pending migrations give a progress maximum of
-            // 4.
-            _view.TotalSteps = migs + 1; // add 1 step for the data bkp
-            string destdir = MySettings.Instance.BackupLastFolder;
-            if (!Directory.Exists(destdir))
+            // A failed backup or migration step is shown, and the window still closes.
+            try
             {
-                Directory.CreateDirectory(destdir);
-            }
+                _view.CurrentStep = 0;
+                _view.TotalSteps = 1;
+                int migs = dbMigration.GetNumberOfMigrations();
+                // One extra step for the backup, e.g. 3 pending migrations give a progress maximum of
+                // 4.
+                _view.TotalSteps = migs + 1; // add 1 step for the data bkp
+                string destdir = MySettings.Instance.BackupLastFolder;
+                if (!Directory.Exists(destdir))
+                {
+                    Directory.CreateDirectory(destdir);
+                }
 
-            //bkp before migrating
-            destdir = Path.Combine(destdir, "autoback_dbmigration_" + dbMigration.GetCurrentDbVersion() + ".zip");
-            Task.Delay(5000).Wait();
-            _view.Status = "Migrating database";
-            //backup
-            _view.Status = "Backing up database";
-            // The backup is named after the current version and finishes before any migration step
-            // runs.
-            await Backup.doBackup(destdir);
-            _view.CurrentStep = 1;
-            // Applies each version in turn, passing the target version; e.g. from 2 with
-            // LatestVersion 5 it runs 3, 4 and 5.
-            for (int i = dbMigration.GetCurrentDbVersion(); i < dbMigration.LatestVersion; i++)
-            {
-                _view.Status = string.Format("Migration step {0} of {1}", i + 1, dbMigration.LatestVersion + 1);
+                //bkp before migrating
+                destdir = Path.Combine(destdir, "autoback_dbmigration_" + dbMigration.GetCurrentDbVersion() + ".zip");
+                Task.Delay(5000).Wait();
+                _view.Status = "Migrating database";
+                //backup
+                _view.Status = "Backing up database";
+                // The backup is named after the current version and finishes before any migration step
+                // runs.
+                await Backup.doBackup(destdir);
+                _view.CurrentStep = 1;
+                // Applies each version in turn, passing the target version; e.g. from 2 with
+                // LatestVersion 5 it runs 3, 4 and 5.
+                for (int i = dbMigration.GetCurrentDbVersion(); i < dbMigration.LatestVersion; i++)
+                {
+                    _view.Status = string.Format("Migration step {0} of {1}", i + 1, dbMigration.LatestVersion + 1);
+                    Task.Delay(1000).Wait();
+                    dbMigration.MigrateDatabase(i + 1);
+                    _view.CurrentStep++;
+                }
+
+                _view.Status = "Complete";
                 Task.Delay(1000).Wait();
-                dbMigration.MigrateDatabase(i + 1);
-                _view.CurrentStep++;
             }
-
-            _view.Status = "Complete";
-            Task.Delay(1000).Wait();
+            catch (Exception ex)
+            {
+                MessageBox.Show(MyUtils.GetText("txtErrorUnknown") + Environment.NewLine + ex.Message);
+            }
             // Close must run on the UI thread.
             this.Dispatcher.Invoke(() =>
             {

@@ -190,7 +190,7 @@ namespace TeltaVel
 
             TeltaVel.TemplateSelector templateSelectorWindow = new TeltaVel.TemplateSelector();
 
-            if (templateSelectorWindow.ShowDialog() == true)
+            if (templateSelectorWindow.ShowDialog() == true && templateSelectorWindow.uc.ViewModel.SelectedTemplate != null)
             {
                 TeltaVel.Server.TemplateMaker.FactoryTemplate factoryTemplate = templateSelectorWindow.uc.ViewModel.SelectedTemplate;
                 templater.Create(factoryTemplate.JSON, TeltaVel.Classes.MySettings.Instance.MyCompany);
@@ -508,13 +508,17 @@ namespace TeltaVel
                     TeltaVel.Classes.MyUtils.GetText("msgBoxUnsavedChangesTitle"), MessageBoxButton.YesNoCancel,
                     MessageBoxImage.Question);
 
+                // Setting DialogResult closes the window and runs Closing, which must then find it
+                // clean and not ask again.
                 if (result == MessageBoxResult.Yes)
                 {
+                    _isDirty = false;
                     DialogResult = true;
                     return true;
                 }
                 if (result == MessageBoxResult.No)
                 {
+                    _isDirty = false;
                     DialogResult = false;
                     return true;
                 }
@@ -529,7 +533,8 @@ namespace TeltaVel
 
         private async void btnExit(object sender, RoutedEventArgs e)
         {
-            if (await exit())
+            // After a Yes or No the DialogResult has closed the window already.
+            if (await exit() && DialogResult == null)
             {
 
                 Close();
@@ -630,7 +635,7 @@ namespace TeltaVel
                         {
                             rect.Fill = new SolidColorBrush(Templater.StringToColor(colorChange[colorString]));
                         }
-                        if(rect.Stroke != null)
+                        if(rect.Stroke is SolidColorBrush)
                         {
                             colorString = Templater.colorToString(((SolidColorBrush)(rect.Stroke)).Color);
                             if (colorChange.ContainsKey(colorString))

@@ -62,8 +62,8 @@ namespace TeltaVel
         }
 
         /// <summary>
-        /// Looks up existing clients by reference and by name, and saves only after the user
-        /// confirms. When neither lookup finds a client, nothing is saved.
+        /// Looks up existing clients by reference and by name, and overwrites or adds to one only
+        /// after the user confirms. When neither lookup finds a client, it is saved as a new one.
         /// </summary>
         private void btnSaveClient_Click(object sender, RoutedEventArgs e)
         {
@@ -105,6 +105,11 @@ namespace TeltaVel
                     DB.SaveClient(c);
                     MessageBox.Show(MyUtils.GetText("dgClientSaved"));
                 }
+            }
+            else
+            {
+                DB.SaveClient(c);
+                MessageBox.Show(MyUtils.GetText("dgClientSaved"));
             }
         }
 

@@ -136,6 +136,10 @@ namespace TeltaVel
             {
                 MessageBox.Show(MyUtils.GetText("msgBoxDuplicateRefContent"), MyUtils.GetText("msgBoxDuplicateRefTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
+            catch (Exception ex)
+            {
+                MessageBox.Show(MyUtils.GetText("txtErrorUnknown") + Environment.NewLine + ex.Message);
+            }
         }
 
         private async void PreviewPDF_Click(object sender, RoutedEventArgs e)
@@ -184,7 +188,10 @@ namespace TeltaVel
                     var result = MessageBox.Show(MyUtils.GetText("msgBoxUnsavedChangesContent"), MyUtils.GetText("msgBoxUnsavedChangesTitle"), MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                     if (result == MessageBoxResult.Yes)
                     {
+                        // The save runs to its end before ButtonSave returns; a failed one leaves
+                        // the invoice dirty, and the window then stays open with the edits.
                         ButtonSave(null, null);
+                        return !ViewModel.isDirty;
                     }
                     if (result == MessageBoxResult.Cancel)
                     {
@@ -219,7 +226,15 @@ namespace TeltaVel
             if (w.ShowDialog() == true)
             {
                 var filename = w.FileName;
-                await MyUtils.GeneratePDF(ViewModel.GetUpdatedFacture(), filename);
+                try
+                {
+                    await MyUtils.GeneratePDF(ViewModel.GetUpdatedFacture(), filename);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(MyUtils.GetText("txtErrorUnknown") + Environment.NewLine + ex.Message);
+                    return;
+                }
                 if (MessageBox.Show(MyUtils.GetText("msgboxOpenPDFContent"), MyUtils.GetText("msgboxOpenPDFTitle"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     System.Diagnostics.Process.Start(filename);
@@ -240,9 +255,11 @@ namespace TeltaVel
             if (MessageBox.Show(MyUtils.GetText("txtDeleteWarning"), MyUtils.GetText("txtDeleteWarningTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.No)
                 return;
 
-            // The main grid is reloaded before closing so it stops listing the deleted invoice.
+            // The main grid is reloaded before closing so it stops listing the deleted invoice, and
+            // closing does not offer to save it back.
             DB.DeleteFacture(ViewModel.Facture);
             MainWindowDataGrid.ViewModel.LoadFactures();
+            ViewModel.isDirty = false;
             Close();
         }
 

@@ -108,6 +108,7 @@ namespace TeltaVel
                     MySettings.LoadSettings();
                     if (string.IsNullOrEmpty(MySettings.Instance.DataFolder))
                     {
+                        Current.Shutdown();
                         return;
                     }
                     var etw = new EditTemplateWindow();
@@ -153,15 +154,22 @@ namespace TeltaVel
         {
             Boolean doUpdate = false;
 
-            using (var mgr = new UpdateManager(UpdateChannel))
+            // An unreachable release feed means no update this time.
+            try
             {
-                var updateInfo = await mgr.CheckForUpdate();
-                // Only releases newer than the installed one appear in ReleasesToApply.
-                if (updateInfo.ReleasesToApply.Count > 0)
+                using (var mgr = new UpdateManager(UpdateChannel))
                 {
-                    doUpdate = true;
-                }
+                    var updateInfo = await mgr.CheckForUpdate();
+                    // Only releases newer than the installed one appear in ReleasesToApply.
+                    if (updateInfo.ReleasesToApply.Count > 0)
+                    {
+                        doUpdate = true;
+                    }
 
+                }
+            }
+            catch (Exception)
+            {
             }
             if (doUpdate)
             {
@@ -204,6 +212,8 @@ namespace TeltaVel
                     new AssemblyName("x, PublicKeyToken=" + publicKeyToken).GetPublicKeyToken());
                 requestedAssembly.CultureInfo = CultureInfo.InvariantCulture;
 
+                // Unhooked first, so a failed load does not come back here for the same name.
+                AppDomain.CurrentDomain.AssemblyResolve -= handler;
                 return Assembly.Load(requestedAssembly);
             };
             AppDomain.CurrentDomain.AssemblyResolve += handler;
@@ -232,7 +242,8 @@ namespace TeltaVel
             }
             finally
             {
-                Current.Shutdown();
+                // Shutdown must run on the UI thread, whichever thread the exception came from.
+                Current.Dispatcher.Invoke(() => Current.Shutdown());
             }
         }
     }

@@ -46,6 +46,7 @@ namespace TeltaVel
 
         /// <summary>
         /// Disabling the button and hiding both buttons prevents a second update run from starting.
+        /// A failed update is shown and gives the buttons back.
         /// </summary>
         private async void btnUpdateNowClick(object sender, RoutedEventArgs e)
         {
@@ -54,7 +55,17 @@ namespace TeltaVel
             stack.Visibility = Visibility.Hidden;
             ProgressBar.Visibility = Visibility.Visible;
 
-            await CheckForUpdatesAsync();
+            try
+            {
+                await CheckForUpdatesAsync();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(MyUtils.GetText("txtErrorUnknown") + Environment.NewLine + ex.Message);
+                (sender as Button).IsEnabled = true;
+                stack.Visibility = Visibility.Visible;
+                ProgressBar.Visibility = Visibility.Hidden;
+            }
         }
     }
 }

@@ -48,7 +48,7 @@ namespace TeltaVel.Tests
                         new ProductAPIModel { Name = "Service", Quantity = 1, PPU = 100m, VAT = 6 }
                     }
                 };
-                Assert.Equal(HttpStatusCode.OK, (await http.PostAsJsonAsync("FactureAPI", invoice)).StatusCode);
+                Assert.Equal(next, await (await http.PostAsJsonAsync("FactureAPI", invoice)).Content.ReadAsAsync<string>());
                 Facture saved = DB.GetFactureByRef(next);
                 Assert.Equal((cref, "Acme", "2 High Street", "USD"), (saved.RefClient, saved.Name, saved.Address, saved.Currency.AlphabeticCode));
                 Assert.Equal(new[] { ("Widget", 2m, 10m, 21m), ("Service", 1m, 100m, 6m) }, saved.Produits.Select(p => (p.Name, p.Qty, p.Price, p.TauxTVA)));

@@ -35,6 +35,8 @@ namespace TeltaVel.Tests
                 f.Produits.Add(new Produit { Name = "Service", Qty = 1, Price = 100m, TauxTVA = 6, Discount = 10 });
                 f.Produits.Add(new Produit { Name = "Bolt", Qty = 3, Price = 5.5m, TauxTVA = 21 });
                 DB.saveFacture(f);
+                // Ids past 32767 are read whole, so the lines saved again are updated, not added.
+                DB.exec("UPDATE Factures SET id = 40000; UPDATE Produits SET id = id + 40000, idFacture = 40000");
 
                 var read = DB.GetFactureByRef("F-1");
                 Assert.Equal(new[] { ("Widget", 2m, 10m, 21m, 0), ("Service", 1m, 100m, 6m, 10), ("Bolt", 3m, 5.5m, 21m, 0) },
@@ -50,7 +52,7 @@ namespace TeltaVel.Tests
                 read.Produits[1].Deleted = true;
                 Assert.Equal(36.5m, read.TotalHTVA);
                 DB.saveFacture(read);
-                var again = DB.GetFacture(read.Id);
+                var again = DB.GetFacture(40000);
                 Assert.Equal(new[] { "Widget", "Bolt" }, again.Produits.Select(p => p.Name));
                 Assert.Equal(44.165m, again.Total);
             }
@@ -76,6 +78,22 @@ namespace TeltaVel.Tests
             Assert.Equal(2, DB.GetFactureByRef("F-1").Produits.Single().Qty);
             Assert.Equal(5, DB.GetFactureByRef("F-2").Produits.Single().Qty);
             Assert.Equal("Acme", DB.GetFactureByRef("F-2").Name);
+        }
+
+        [Fact]
+        public void FailedSaveIsRolledBackAndReported()
+        {
+            TestData.UseNewDataFolder();
+            var f = Invoice("F-1");
+            f.Produits.Add(new Produit { Name = "Widget", Qty = 2, Price = 10m, TauxTVA = 21 });
+            DB.exec("ALTER TABLE Produits RENAME TO Lines");
+            Assert.ThrowsAny<Exception>(() => DB.saveFacture(f));
+            DB.exec("ALTER TABLE Lines RENAME TO Produits");
+            Assert.Empty(DB.GetFactures());
+
+            // The ids of the rolled-back rows are not kept, so saving again writes the invoice.
+            DB.saveFacture(f);
+            Assert.Equal("Widget", DB.GetFactureByRef("F-1").Produits.Single().Name);
         }
 
         [Fact]

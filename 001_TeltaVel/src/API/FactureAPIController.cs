@@ -159,7 +159,7 @@ namespace TeltaVel.API
             DB.saveFacture(f);
 
 
-            return Ok(err);
+            return Ok(reference);
         }
 
         // PUT: factures/5

@@ -242,9 +242,7 @@ namespace TeltaVel.Classes
                 prod.Qty = Convert.ToDecimal(dtc.Field<Object>("Qty"));
                 prod.Price = Convert.ToDecimal(dtc.Field<Object>("Prix"));
                 prod.TauxTVA = Convert.ToDecimal(dtc.Field<Object>("TauxTVA"));
-                // Convert.ToInt16 throws for ids above 32767, and the catch then leaves Id and
-                // Discount at their defaults.
-                prod.Id = Convert.ToInt16(dtc.Field<Object>("id"));
+                prod.Id = Convert.ToInt64(dtc.Field<Object>("id"));
                 prod.Discount = Convert.ToInt32(dtc.Field<Object>("Discount"));
             }
             catch (Exception)
@@ -263,7 +261,7 @@ namespace TeltaVel.Classes
             var c = new Client();
             try
             {
-                c.Id = Convert.ToInt16(dtc.Field<Object>("id"));
+                c.Id = Convert.ToInt64(dtc.Field<Object>("id"));
                 c.Name = dtc.Field<string>("Nom");
                 c.AddressCountry = dtc.Field<string>("Pays");
                 c.Address = dtc.Field<string>("Adresse");
@@ -315,7 +313,7 @@ namespace TeltaVel.Classes
         static Facture FactureFromDTC(DataRow dtc)
         {
             var f = new Facture();
-            f.Id = Convert.ToInt16(dtc.Field<Object>("id"));
+            f.Id = Convert.ToInt64(dtc.Field<Object>("id"));
             f.RefFacture = dtc.Field<string>("NumFacture");
             string paye = dtc.Field<string>("Paye");
             // Paye holds bool.ToString() output ("True"/"False"), which is what GetDictionary
@@ -382,12 +380,14 @@ namespace TeltaVel.Classes
 
         /// <summary>
         /// The invoice row and all its lines are written in one transaction on the shared
-        /// connection, so they commit or roll back together. Any exception is swallowed after the
-        /// rollback, and the caller gets no signal.
+        /// connection, so they commit or roll back together. After a rollback the invoice and its
+        /// lines get back the ids they had, and the exception goes on to the caller.
         /// </summary>
         internal static void saveFacture(Facture c)
         {
             SQLiteDatabase db = GetDB();
+            long oldId = c.Id;
+            List<long> oldIds = c.Produits.Select(p => p.Id).ToList();
             try
             {
                 // The dictionary is built before the transaction starts. Null RefFacture, Name,
@@ -413,6 +413,12 @@ namespace TeltaVel.Classes
             catch (Exception)
             {
                 db.TransactionRollback();
+                c.Id = oldId;
+                for (int i = 0; i < oldIds.Count; i++)
+                {
+                    c.Produits[i].Id = oldIds[i];
+                }
+                throw;
             }
         }
 

@@ -60,7 +60,7 @@ namespace TeltaVel.Classes
         void drawStringNoBreaks(string text, Rectangle rect)
         {
             var format = new XStringFormat();
-            format.Alignment = rect.TextAlign;
+            format.Alignment = (XStringAlignment)rect.TextAlign;
             XFontStyle style = XFontStyle.Regular;
             if (rect.fontWeight != null && rect.fontWeight.Equals("bold",StringComparison.InvariantCultureIgnoreCase))
             {

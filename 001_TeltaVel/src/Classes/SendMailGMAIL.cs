@@ -211,10 +211,10 @@ namespace TeltaVel.Classes
 
                 var message = new MimeMessage();
                 message.From.Add(new MailboxAddress(MySettings.Instance.MailFrom, MySettings.Instance.MailFrom));
-                // Each comma-separated piece is parsed as one recipient.
-                foreach(string destin in destination.Split(','))
+                // Each comma-separated piece is parsed as one recipient, and empty pieces are dropped.
+                foreach(string destin in destination.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    message.To.Add(MailboxAddress.Parse(destin));
+                    message.To.Add(MailboxAddress.Parse(destin.Trim()));
                 }
                 // Carbon copies go out as Bcc, and empty pieces are dropped.
                 foreach(string dest in MySettings.Instance.MailCarbonCopy.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))

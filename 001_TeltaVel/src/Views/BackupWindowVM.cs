@@ -63,8 +63,7 @@ namespace TeltaVel.Views
             set
             {
                 if (value == _lastBackup) return;
-                if (_lastBackup == default(DateTime))
-                    ShowBackupDate = Visibility.Hidden;
+                ShowBackupDate = value == default(DateTime) ? Visibility.Hidden : Visibility.Visible;
                 _lastBackup = value;
                 OnPropertyChanged();
             }
