@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using PdfLib;
 using Xunit;
 
@@ -17,11 +19,11 @@ namespace TemplateMaker.Tests
 
         static string Catalogue => File.ReadAllText(Path.Combine(Base, "Templates", "Templates.xml"));
 
-        static string PdfText(byte[] pdf)
+        static string PdfText(byte[] pdf, string options = "")
         {
             var path = Path.GetTempFileName();
             File.WriteAllBytes(path, pdf);
-            var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + path + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+            var p = Process.Start(new ProcessStartInfo("pdftotext", options + " \"" + path + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
             var text = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             File.Delete(path);
@@ -46,6 +48,18 @@ namespace TemplateMaker.Tests
             };
 
             Assert.Contains("Acme Widgets", PdfText(maker.generatePDF(template).ToArray()));
+
+            // The name is bold at its own size (14, the layout's is 10): as high as when regular.
+            var name = template.layout.Single(d => d.content == "Acme Widgets");
+            Func<double> height = () =>
+            {
+                var box = Regex.Match(PdfText(maker.generatePDF(template).ToArray(), "-bbox"), "yMin=\"([0-9.]+)\" xMax=\"[0-9.]+\" yMax=\"([0-9.]+)\">Widgets<");
+                return double.Parse(box.Groups[2].Value, CultureInfo.InvariantCulture) - double.Parse(box.Groups[1].Value, CultureInfo.InvariantCulture);
+            };
+            var bold = height();
+            name.fontWeight = "normal";
+            Assert.Equal(height(), bold, 1);
+            name.fontWeight = "bold";
 
             using (var zip = ZipFile.OpenRead(maker.MakeEzf(template)))
             {

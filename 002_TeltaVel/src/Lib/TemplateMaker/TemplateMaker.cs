@@ -108,8 +108,9 @@ namespace TeltaVel.Lib.TemplateMaker
         {
             
             MemoryStream ms = new MemoryStream();
-            // The PDF is written to a temp path ending in .png and not deleted here.
-            var inputPdfPath = Path.GetTempFileName() + ".png";
+            // The PDF is written to a temp path ending in .png; both temp files go at the end.
+            var tempPath = Path.GetTempFileName();
+            var inputPdfPath = tempPath + ".png";
             var gvi = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
             using (FileStream fileStream = new FileStream(inputPdfPath, FileMode.Create))
             {
@@ -154,6 +155,8 @@ namespace TeltaVel.Lib.TemplateMaker
                 {
                     ss.Dispose();
                     ss = null;
+                    File.Delete(inputPdfPath);
+                    File.Delete(tempPath);
                 }
             }
             return ms;
@@ -167,7 +170,8 @@ namespace TeltaVel.Lib.TemplateMaker
         private MemoryStream generatePDFFlat(MemoryStream pdf)
         {
 
-            var inputPdfPath = Path.GetTempFileName() + ".pdf";
+            var tempPath = Path.GetTempFileName();
+            var inputPdfPath = tempPath + ".pdf";
             var gvi = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
             using (FileStream fileStream = new FileStream(inputPdfPath, FileMode.Create))
             {
@@ -206,6 +210,8 @@ namespace TeltaVel.Lib.TemplateMaker
                 {
                     ss.Dispose();
                     ss = null;
+                    File.Delete(inputPdfPath);
+                    File.Delete(tempPath);
                 }
             }
             return pdf;
@@ -352,13 +358,14 @@ namespace TeltaVel.Lib.TemplateMaker
                             pdf,
                             PDFjet.NET.A4.PORTRAIT);
 
-            var stream = new BufferedStream(new FileStream(getFont(t.fontFamily), FileMode.Open, FileAccess.Read));
+            // The fonts read their files whole, so each file is read into memory and closed at once.
+            var stream = new MemoryStream(File.ReadAllBytes(getFont(t.fontFamily)));
              var font = new PDFjet.NET.Font(pdf, stream, PDFjet.NET.CodePage.UNICODE, PDFjet.NET.Embed.YES);
              var fallBackfont = new PDFjet.NET.Font(pdf,
-             new FileStream(FallbackFont, FileMode.Open, FileAccess.Read));
+             new MemoryStream(File.ReadAllBytes(FallbackFont)));
              // The bold font is loaded from the same family file, so bold text differs only if
              // that file does.
-             stream = new BufferedStream(new FileStream(getFont(t.fontFamily), FileMode.Open, FileAccess.Read));
+             stream = new MemoryStream(File.ReadAllBytes(getFont(t.fontFamily)));
              var fontBold = new PDFjet.NET.Font(pdf, stream, PDFjet.NET.CodePage.UNICODE, PDFjet.NET.Embed.YES);
 
             float fontSize = t.fontSize ?? 12;
@@ -425,9 +432,10 @@ namespace TeltaVel.Lib.TemplateMaker
                     {
                         var html = d.getContent.Replace("&nbsp;", " ");
                         var textBox = new PDFjet.NET.TextBox(font, html);
-                        // This sets the size on the shared font, so it carries to later elements
-                        // that use the same font object.
+                        // This sets the size on the shared fonts, so it carries to later elements
+                        // that use the same font objects.
                         font.SetSize(d.fontSize ?? fontSize);
+                        fontBold.SetSize(d.fontSize ?? fontSize);
                         textBox.SetBrushColor(d.getFontColor);
 
                         textBox.SetSpacing(lineSpacing);

@@ -19,8 +19,8 @@ namespace TeltaVel.Server.TemplateMaker
 
         /// <summary>
         /// Fills the %%NAME%%-style placeholders in the layout JSON with company details and parses
-        /// the result. The logo goes in as base64, or empty when there is none. Values are inserted
-        /// as they are, so quotes in them can break the JSON.
+        /// the result. The logo goes in as base64, or empty when there is none. Values go inside JSON
+        /// strings, so their backslashes and quotes are escaped.
         /// </summary>
         public static FactureTemplate ApplyCompanyInfo(string  json, MyCompanyInfoModel company)
         {
@@ -41,6 +41,8 @@ namespace TeltaVel.Server.TemplateMaker
             else
                 dic.Add("LOGO", "");
 
+            foreach (var key in new List<string>(dic.Keys))
+                dic[key] = dic[key]?.Replace("\\", "\\\\").Replace("\"", "\\\"");
              json = FactureTemplate.ReplaceVars(dic, json);
             return FactureTemplate.ReadJson(json);
         }
