@@ -57,7 +57,6 @@ namespace TeltaVel.API
         public async Task<IHttpActionResult> Post([FromBody] FactureAPIModel fac)
         {
        
-            long err = 0;
             Client client = new Client();
 
             if (fac.Products.Count == 0)

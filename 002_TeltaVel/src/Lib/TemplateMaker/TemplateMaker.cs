@@ -358,14 +358,15 @@ namespace TeltaVel.Lib.TemplateMaker
                             pdf,
                             PDFjet.NET.A4.PORTRAIT);
 
-            // The fonts read their files whole, so each file is read into memory and closed at once.
-            var stream = new MemoryStream(File.ReadAllBytes(getFont(t.fontFamily)));
+            // The fonts read their files whole, so each file is read into memory once and closed.
+            var fontFile = File.ReadAllBytes(getFont(t.fontFamily));
+            var stream = new MemoryStream(fontFile);
              var font = new PDFjet.NET.Font(pdf, stream, PDFjet.NET.CodePage.UNICODE, PDFjet.NET.Embed.YES);
              var fallBackfont = new PDFjet.NET.Font(pdf,
              new MemoryStream(File.ReadAllBytes(FallbackFont)));
              // The bold font is loaded from the same family file, so bold text differs only if
              // that file does.
-             stream = new MemoryStream(File.ReadAllBytes(getFont(t.fontFamily)));
+             stream = new MemoryStream(fontFile);
              var fontBold = new PDFjet.NET.Font(pdf, stream, PDFjet.NET.CodePage.UNICODE, PDFjet.NET.Embed.YES);
 
             float fontSize = t.fontSize ?? 12;
