@@ -26,11 +26,11 @@ namespace TeltaVel.Lib.TemplateMaker
             }
             try
             {
-                var sq = new XmlSerializer(typeof(List<FactoryTemplate>));
+                var serializer = new XmlSerializer(typeof(List<FactoryTemplate>));
 
                 using (var reader = XmlReader.Create(new MemoryStream(Encoding.UTF8.GetBytes(xml))))
                 {
-                    return (sq.Deserialize(reader) as List<FactoryTemplate>);
+                    return (serializer.Deserialize(reader) as List<FactoryTemplate>);
                 }
             }
             catch (Exception ex)
@@ -50,12 +50,12 @@ namespace TeltaVel.Lib.TemplateMaker
             }
             try
             {
-                var sq = new XmlSerializer(typeof(List<FactoryTemplate>));
+                var serializer = new XmlSerializer(typeof(List<FactoryTemplate>));
                 var settings = new XmlWriterSettings() { OmitXmlDeclaration = true, Indent = true, Encoding = System.Text.Encoding.UTF8 };
                 var sw = new StringWriter();
                 using (var writer = XmlWriter.Create(sw, settings))
                 {
-                    sq.Serialize(writer, templates);
+                    serializer.Serialize(writer, templates);
                     // The string is taken before the writer is disposed, so it may lack anything
                     // the writer still buffers.
                     return sw.ToString();

@@ -11,8 +11,8 @@ namespace TeltaVel.Lib.TemplateMaker
         /// </summary>
         public static string WriteJson(this FactureTemplate f)
         {
-            var nr = new JsonSerializer<FactureTemplate>();
-           return nr.SerializeToString(f);
+            var serializer = new JsonSerializer<FactureTemplate>();
+           return serializer.SerializeToString(f);
         
         }
     }
@@ -49,8 +49,8 @@ namespace TeltaVel.Lib.TemplateMaker
 
         public static FactureTemplate ReadJson(string s)
         {
-            var nr = new JsonSerializer<FactureTemplate>();
-          return  nr.DeserializeFromString(s);
+            var serializer = new JsonSerializer<FactureTemplate>();
+          return  serializer.DeserializeFromString(s);
         }
 
         /// <summary>

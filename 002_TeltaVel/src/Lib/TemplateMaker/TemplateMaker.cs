@@ -64,9 +64,9 @@ namespace TeltaVel.Lib.TemplateMaker
                 using (var archive = new ZipArchive(archiveStream, ZipArchiveMode.Create, true))
                 {
 
-                    var xmlItem = archive.CreateEntry("mappings.xml");
+                    var xmlEntry = archive.CreateEntry("mappings.xml");
 
-                    using (var fs = xmlItem.Open())
+                    using (var fs = xmlEntry.Open())
                     {
                         using (var writer = new StreamWriter(fs))
                         {
@@ -74,13 +74,13 @@ namespace TeltaVel.Lib.TemplateMaker
                         }
                     }
 
-                    var pdf = archive.CreateEntry("layout.pdf");
-                    using(var fs = pdf.Open())
+                    var pdfEntry = archive.CreateEntry("layout.pdf");
+                    using(var fs = pdfEntry.Open())
                     {
                         pdfBytes.WriteTo(fs);
                     }
-                    var png3 = archive.CreateEntry("layout.png");
-                    using (var fs = png3.Open())
+                    var pngEntry = archive.CreateEntry("layout.png");
+                    using (var fs = pngEntry.Open())
                     {
                         png.WriteTo(fs);
                     }
@@ -111,20 +111,20 @@ namespace TeltaVel.Lib.TemplateMaker
             // The PDF is written to a temp path ending in .png; both temp files go at the end.
             var tempPath = Path.GetTempFileName();
             var inputPdfPath = tempPath + ".png";
-            var gvi = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
+            var versionInfo = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
             using (FileStream fileStream = new FileStream(inputPdfPath, FileMode.Create))
             {
                 pdf.WriteTo(fileStream);
             }
 
-            using (var processor = new GhostscriptProcessor(gvi))
+            using (var processor = new GhostscriptProcessor(versionInfo))
             {
               
 
-                GhostscriptPipedOutput ss = new Ghostscript.NET.GhostscriptPipedOutput();
+                GhostscriptPipedOutput pipedOutput = new Ghostscript.NET.GhostscriptPipedOutput();
 
                 // Ghostscript writes to the pipe named by its client handle, formatted in hex.
-                String dsplyFmt = "%handle%" + int.Parse(ss.ClientHandle).ToString("X2");
+                String outputFile = "%handle%" + int.Parse(pipedOutput.ClientHandle).ToString("X2");
 
                 List<string> switches = new List<string>();
                 switches.Add("-empty");
@@ -136,15 +136,14 @@ namespace TeltaVel.Lib.TemplateMaker
                 switches.Add("-dFirstPage=1");
                 switches.Add("-dLastPage=1");
                 switches.Add("-sPAPERSIZE=a4");
-                switches.Add("-dFirstPage=1");
                 switches.Add("-r90");
                 switches.Add("-sDEVICE=png16m");
-                switches.Add("-sOutputFile=" + dsplyFmt);
+                switches.Add("-sOutputFile=" + outputFile);
                 switches.Add(inputPdfPath);
                 try
                 {
                     processor.Process(switches.ToArray());
-                    ms = new MemoryStream(ss.Data);
+                    ms = new MemoryStream(pipedOutput.Data);
 
                 }
                 catch (Exception e)
@@ -153,8 +152,7 @@ namespace TeltaVel.Lib.TemplateMaker
                 }
                 finally
                 {
-                    ss.Dispose();
-                    ss = null;
+                    pipedOutput.Dispose();
                     File.Delete(inputPdfPath);
                     File.Delete(tempPath);
                 }
@@ -172,17 +170,17 @@ namespace TeltaVel.Lib.TemplateMaker
 
             var tempPath = Path.GetTempFileName();
             var inputPdfPath = tempPath + ".pdf";
-            var gvi = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
+            var versionInfo = new Ghostscript.NET.GhostscriptVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"./gsdll32.dll"));
             using (FileStream fileStream = new FileStream(inputPdfPath, FileMode.Create))
             {
                 pdf.WriteTo(fileStream);
             }
 
-            using (var processor = new GhostscriptProcessor(gvi))
+            using (var processor = new GhostscriptProcessor(versionInfo))
             {
-                GhostscriptPipedOutput ss = new Ghostscript.NET.GhostscriptPipedOutput();
+                GhostscriptPipedOutput pipedOutput = new Ghostscript.NET.GhostscriptPipedOutput();
 
-                String dsplyFmt = "%handle%" + int.Parse(ss.ClientHandle).ToString("X2");
+                String outputFile = "%handle%" + int.Parse(pipedOutput.ClientHandle).ToString("X2");
 
                 List<string> switches = new List<string>();
                 switches.Add("-empty");
@@ -194,12 +192,12 @@ namespace TeltaVel.Lib.TemplateMaker
                 switches.Add("-dNOPROMPT");
                 switches.Add("-dPDFSETTINGS=/prepress");
                 switches.Add("-sDEVICE=pdfwrite");
-                switches.Add("-sOutputFile=" + dsplyFmt);
+                switches.Add("-sOutputFile=" + outputFile);
                 switches.Add(inputPdfPath);
                 try
                 {
                     processor.Process(switches.ToArray());
-                    pdf = new MemoryStream(ss.Data);
+                    pdf = new MemoryStream(pipedOutput.Data);
 
                 }
                 catch (Exception e)
@@ -208,8 +206,7 @@ namespace TeltaVel.Lib.TemplateMaker
                 }
                 finally
                 {
-                    ss.Dispose();
-                    ss = null;
+                    pipedOutput.Dispose();
                     File.Delete(inputPdfPath);
                     File.Delete(tempPath);
                 }
@@ -256,11 +253,11 @@ namespace TeltaVel.Lib.TemplateMaker
         /// </summary>
         public string generateXML(FactureTemplate t)
         {
-            PDFTemplateSettings pdfT = new PDFTemplateSettings();
-            pdfT.Font = t.fontFamily;
-            pdfT.Positions = new SerializableDictionary<string, Rectangle>();
+            PDFTemplateSettings settings = new PDFTemplateSettings();
+            settings.Font = t.fontFamily;
+            settings.Positions = new SerializableDictionary<string, Rectangle>();
             // UTC time in ISO 8601 with K giving a Z suffix.
-            pdfT.TimeStamp = DateTime.UtcNow.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss''K");
+            settings.TimeStamp = DateTime.UtcNow.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss''K");
             foreach (FactureTemplateElementDesign d in t.layout)
             {
                  if (!string.IsNullOrEmpty(d.mapping))
@@ -274,7 +271,7 @@ namespace TeltaVel.Lib.TemplateMaker
                             TextAlign = getAlignFromString(d.textAlign)
 
                     };
-                    pdfT.Positions.Add(d.mapping,p);
+                    settings.Positions.Add(d.mapping,p);
 
                     if (t.fontSize != null)
                     {
@@ -290,9 +287,9 @@ namespace TeltaVel.Lib.TemplateMaker
            
             // Declares UTF-8 in the XML header instead of the UTF-16 a plain StringWriter reports.
             var stringwriter = new Utf8StringWriter();
-            XmlSerializer s = new XmlSerializer(pdfT.GetType());
+            XmlSerializer serializer = new XmlSerializer(settings.GetType());
 
-            s.Serialize(stringwriter, pdfT);
+            serializer.Serialize(stringwriter, settings);
            
               return stringwriter.ToString();
 
