@@ -16,25 +16,25 @@ namespace TeltaVel.API
                 return NotFound();
             }
 
-            ClientAPIModel apicli = new ClientAPIModel();
-            apicli.Address = cli.Address;
-            apicli.Country = cli.AddressCountry;
-            apicli.Name = cli.Name;
-            apicli.VAT = cli.Tva.NumTVA;
-            apicli.id = cli.refClient;
+            ClientAPIModel model = new ClientAPIModel();
+            model.Address = cli.Address;
+            model.Country = cli.AddressCountry;
+            model.Name = cli.Name;
+            model.VAT = cli.Tva.NumTVA;
+            model.id = cli.refClient;
 
-            return Ok(apicli);
+            return Ok(model);
         }
 
 
-        public IHttpActionResult Post([FromBody] ClientAPIModel client)
+        public IHttpActionResult Post([FromBody] ClientAPIModel model)
         {
             Client cli = new Client();
-            cli.Address = client.Address;
-            cli.AddressCountry = client.Country;
-            cli.Name = client.Name;
-            cli.Tva = new TVA(client.VAT);
-            cli.refClient = String.IsNullOrWhiteSpace(client.id)?DB.GetNextClientRef():client.id;
+            cli.Address = model.Address;
+            cli.AddressCountry = model.Country;
+            cli.Name = model.Name;
+            cli.Tva = new TVA(model.VAT);
+            cli.refClient = String.IsNullOrWhiteSpace(model.id)?DB.GetNextClientRef():model.id;
 
             DB.SaveClient(cli);
 

@@ -54,36 +54,36 @@ namespace TeltaVel.API
         }
 
         // POST: factures
-        public async Task<IHttpActionResult> Post([FromBody] FactureAPIModel fac)
+        public async Task<IHttpActionResult> Post([FromBody] FactureAPIModel model)
         {
        
             Client client = new Client();
 
-            if (fac.Products.Count == 0)
+            if (model.Products.Count == 0)
             {
                 return BadRequest("Need at least 1 product");
             }
 
-            if (String.IsNullOrWhiteSpace(fac.Customer.Name))
+            if (String.IsNullOrWhiteSpace(model.Customer.Name))
             {
                 return BadRequest("Need a customer name");
             }
 
             DateTime date = DateTime.UtcNow;
-            if (!String.IsNullOrWhiteSpace(fac.date))
+            if (!String.IsNullOrWhiteSpace(model.date))
             {
                 try
                 {
-                    date = DateTime.Parse(fac.date, null, System.Globalization.DateTimeStyles.RoundtripKind);
+                    date = DateTime.Parse(model.date, null, System.Globalization.DateTimeStyles.RoundtripKind);
                 }catch (Exception) {
                     return BadRequest("Needs a date in ISO8601 format. Or leave empty for current date/time.");
                 }
             }
 
             //Check if existing client in database
-            if(!String.IsNullOrEmpty(fac.Customer.id))
+            if(!String.IsNullOrEmpty(model.Customer.id))
             {
-                client = DB.GetClientByRef(fac.Customer.id);
+                client = DB.GetClientByRef(model.Customer.id);
                 if (client == null)
                 {
                     return BadRequest("Specified Client Reference does not exist");
@@ -92,21 +92,21 @@ namespace TeltaVel.API
             }
 
             //Fill out customer information
-            if (!String.IsNullOrWhiteSpace(fac.Customer.Address))
+            if (!String.IsNullOrWhiteSpace(model.Customer.Address))
             {
-                client.Address = fac.Customer.Address;
+                client.Address = model.Customer.Address;
             }
-            if (!String.IsNullOrWhiteSpace(fac.Customer.Country))
+            if (!String.IsNullOrWhiteSpace(model.Customer.Country))
             {
-                client.AddressCountry = fac.Customer.Country;
+                client.AddressCountry = model.Customer.Country;
             }
-            if (!String.IsNullOrWhiteSpace(fac.Customer.Name))
+            if (!String.IsNullOrWhiteSpace(model.Customer.Name))
             {
-                client.Name = fac.Customer.Name;
+                client.Name = model.Customer.Name;
             }
-            if (!String.IsNullOrWhiteSpace(fac.Customer.VAT))
+            if (!String.IsNullOrWhiteSpace(model.Customer.VAT))
             {
-                client.Tva = new TVA(fac.Customer.VAT);
+                client.Tva = new TVA(model.Customer.VAT);
             }
 
             //Check if client has all required informations
@@ -120,35 +120,35 @@ namespace TeltaVel.API
             Facture f = new Facture();
             f.Address = client.Address;
             f.AddressCountry = client.AddressCountry;
-            f.Currency = String.IsNullOrWhiteSpace(fac.currency) ? f.Currency : Currency.Get(fac.currency);
-            f.Type = (TypeFacture)fac.Type;
+            f.Currency = String.IsNullOrWhiteSpace(model.currency) ? f.Currency : Currency.Get(model.currency);
+            f.Type = (TypeFacture)model.Type;
             f.Date = date;
             f.Name = client.Name;
             f.RefClient = client.refClient ?? String.Empty;
             f.NumTva = client.Tva;
-            f.Payed = fac.Payed;
-            f.Produits = new List<Produit>(fac.Products.Count);
+            f.Payed = model.Payed;
+            f.Produits = new List<Produit>(model.Products.Count);
 
             //Fill out products
-            foreach(ProductAPIModel p in fac.Products)
+            foreach(ProductAPIModel product in model.Products)
             {
-                Produit pp = new Produit();
+                Produit produit = new Produit();
 
-                pp.Name = p.Name;
-                pp.Price = p.PPU;
-                pp.Qty = p.Quantity;
-                pp.TauxTVA = p.VAT;
+                produit.Name = product.Name;
+                produit.Price = product.PPU;
+                produit.Qty = product.Quantity;
+                produit.TauxTVA = product.VAT;
 
-                f.Produits.Add(pp);
+                f.Produits.Add(produit);
             }
 
-            String reference = fac.id;
-            if (String.IsNullOrWhiteSpace(fac.id))
+            String reference = model.id;
+            if (String.IsNullOrWhiteSpace(model.id))
             {
                 reference = DB.GetNextFactureRef(f.Type);
             }else
             {
-                if(DB.GetFactureByRef(fac.id) != null)
+                if(DB.GetFactureByRef(model.id) != null)
                 {
                     return BadRequest("Reference must be unique");
                 }

@@ -81,14 +81,14 @@ namespace TeltaVel.Classes
                         break;
                 }
 
-                var re = aRow.Field<string>("NumFacture");
-                MatchCollection matches = Regex.Matches(re, @"([0-9]+)");
+                var reference = aRow.Field<string>("NumFacture");
+                MatchCollection matches = Regex.Matches(reference, @"([0-9]+)");
 
                 if (matches.Count != 0)
                 {
 
-                    int lastRefNumberString = int.Parse(matches[matches.Count - 1].Value);
-                    q = re;
+                    int lastRefNumber = int.Parse(matches[matches.Count - 1].Value);
+                    q = reference;
                     break;
                 }
             }
@@ -113,17 +113,17 @@ namespace TeltaVel.Classes
             DataTable dataTable = db.GetDataTable(sql);
             foreach (DataRow aRow in dataTable.Rows)
             {
-                var re = aRow.Field<string>("refClient");
-                MatchCollection matches = Regex.Matches(re, @"([0-9]+)");
+                var reference = aRow.Field<string>("refClient");
+                MatchCollection matches = Regex.Matches(reference, @"([0-9]+)");
                 if (matches.Count != 0)
                 {
                     // int.Parse throws OverflowException on a digit run beyond Int32 range, and
                     // that aborts the whole scan.
-                    int lastRefNumberString = int.Parse(matches[matches.Count - 1].Value);
-                    if (lastRefNumberString > max)
+                    int lastRefNumber = int.Parse(matches[matches.Count - 1].Value);
+                    if (lastRefNumber > max)
                     {
-                        max = lastRefNumberString;
-                        q = re;
+                        max = lastRefNumber;
+                        q = reference;
                     }
                 }
             }
@@ -219,7 +219,6 @@ namespace TeltaVel.Classes
         /// </summary>
         internal static int GetClientsCount()
         {
-            var r = new Dictionary<long, Client>();
             SQLiteDatabase db = GetDB();
             DataTable dataTable = db.GetDataTable("SELECT COUNT(*) FROM clients");
             foreach (DataRow aRow in dataTable.Rows)
@@ -282,11 +281,11 @@ namespace TeltaVel.Classes
         /// Returns the first invoice with this reference, or null. SearchFacturesByRef returns all
         /// of them.
         /// </summary>
-        internal static Facture GetFactureByRef(String re)
+        internal static Facture GetFactureByRef(String reference)
         {
             SQLiteDatabase db = GetDB();
             var parameters = new Dictionary<string, string>();
-            parameters.Add("@ref", re);
+            parameters.Add("@ref", reference);
             DataTable dataTable = db.GetDataTable("SELECT * FROM Factures WHERE NumFacture = @ref", parameters);
             foreach (DataRow aRow in dataTable.Rows)
             {
@@ -393,15 +392,15 @@ namespace TeltaVel.Classes
                 // The dictionary is built before the transaction starts. Null RefFacture, Name,
                 // NumTva or Currency throws there, before TransactionStart, and the rollback in
                 // the catch then runs with no transaction begun.
-                Dictionary<string, string> dis = GetDictionary(c);
+                Dictionary<string, string> values = GetDictionary(c);
                 db.TransactionStart();
                 if (c.Id > 0)
                 {
-                    db.Update("Factures", dis, "id = " + c.Id);
+                    db.Update("Factures", values, "id = " + c.Id);
                 }
                 else
                 {
-                    long id = db.Insert("Factures", dis);
+                    long id = db.Insert("Factures", values);
                     c.Id = id;
                 }
                 foreach (Produit p in c.Produits)
@@ -631,8 +630,7 @@ namespace TeltaVel.Classes
         internal static int exec(string sql)
         {
             SQLiteDatabase db = GetDB();
-            int res = db.ExecuteNonQuery(sql);
-            return res;
+            return db.ExecuteNonQuery(sql);
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace TeltaVel.Classes
             var errorcomp = "";
             if (error is SmtpException serr)
             {
-                errorcomp = $"\nSMTP Messages: {serr.Message}\nStatus Code: {serr.StatusCode.ToString()}";
+                errorcomp = $"\nSMTP Messages: {serr.Message}\nStatus Code: {serr.StatusCode}";
             }
 
             var version = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(Assembly.GetExecutingAssembly().GetName().Version.ToString());
@@ -98,8 +98,7 @@ namespace TeltaVel.Classes
 
         private OSVersionInfo RtlGetVersion()
         {
-            int hr = RtlGetVersion(out OSVersionInfo os);
-            
+            RtlGetVersion(out OSVersionInfo os);
             return os;
         }
 

@@ -321,8 +321,7 @@ namespace TeltaVel.Classes
                         if (settings.Positions.ContainsKey("Discount"))
                         {
                             settings.Positions["Discount"].Y = rect.Location.Y;
-                            int discount = p.Discount;
-                            drawString(discount.ToString(CultureInfo.InvariantCulture), settings.Positions["Discount"]);
+                            drawString(p.Discount.ToString(CultureInfo.InvariantCulture), settings.Positions["Discount"]);
 
 
                         }
@@ -340,7 +339,7 @@ namespace TeltaVel.Classes
                         if (settings.Positions.ContainsKey("ProductTVA"))
                         {
                             settings.Positions["ProductTVA"].Y = rect.Location.Y;
-                            drawString(productVATString.ToString(CultureInfo.InvariantCulture), settings.Positions["ProductTVA"]);
+                            drawString(productVATString, settings.Positions["ProductTVA"]);
                         }
 
                     }

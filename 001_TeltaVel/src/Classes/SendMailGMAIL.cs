@@ -76,7 +76,6 @@ namespace TeltaVel.Classes
                 self.ClientCredentialApplicator = ClientCredentialApplicator.PostParameter(clientSecret);
                 IAuthorizationState authorization = self.ProcessUserAuthorization(authCode);
 
-                var accessToken = authorization.AccessToken;
                 MySettings.Instance.MailOAuth2System = MySettings.OAuth2System.Gmail;
                 MySettings.Instance.MailOAuth2AccessToken = authorization.AccessToken;
                 MySettings.Instance.MailOAuth2RefreshToken = authorization.RefreshToken;
@@ -94,7 +93,7 @@ namespace TeltaVel.Classes
             }
             catch (Exception ex)
             {
-                return false; ;
+                return false;
             }
         }
 
@@ -118,7 +117,6 @@ namespace TeltaVel.Classes
 
                 if (self.RefreshAuthorization(authorization))
                 {
-                    var accessToken = authorization.AccessToken;
                     MySettings.Instance.MailOAuth2System = MySettings.OAuth2System.Gmail;
                     MySettings.Instance.MailOAuth2AccessToken = authorization.AccessToken;
                     MySettings.Instance.MailOAuth2RefreshToken = authorization.RefreshToken;
@@ -133,7 +131,7 @@ namespace TeltaVel.Classes
             }
             catch (Exception ex)
             {
-                return false; ;
+                return false;
             }
 
         }
@@ -152,14 +150,13 @@ namespace TeltaVel.Classes
         {
             GmailRefreshToken();
      
-            string email = mailFrom;
             string accessToken = MySettings.Instance.MailOAuth2AccessToken;
 
             using (var client = new SmtpClient())
             {
                 // Port 587 with Auto upgrades to TLS through STARTTLS when the server offers it.
                 client.Connect("smtp.gmail.com", 587, SecureSocketOptions.Auto);
-                var oauth2 = new SaslMechanismOAuth2(email, accessToken);
+                var oauth2 = new SaslMechanismOAuth2(mailFrom, accessToken);
                 
                 client.Authenticate(oauth2);
 
@@ -167,15 +164,15 @@ namespace TeltaVel.Classes
                 message.From.Add(new MailboxAddress(mailFrom, mailFrom));
                 message.To.Add(new MailboxAddress(mailFrom, mailFrom));
                 message.Subject = MyUtils.GetText("txtEmailTestEmailTitle");
-                var bbodu = new BodyBuilder();
-                bbodu.TextBody = MyUtils.GetText("txtEmailTestEmailContent");
-                string ss = File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "email.html"));
-                ss = ss.Replace("[[MESSAGE]]",MyUtils.GetText("txtEmailTestEmailContent"));
+                var body = new BodyBuilder();
+                body.TextBody = MyUtils.GetText("txtEmailTestEmailContent");
+                string html = File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "email.html"));
+                html = html.Replace("[[MESSAGE]]",MyUtils.GetText("txtEmailTestEmailContent"));
                 // This runs after the message is inserted, so newlines in both the template and
                 // the message become <br/>.
-                ss = ss.Replace(Environment.NewLine, "<br/>");
-                bbodu.HtmlBody = ss;
-                message.Body = bbodu.ToMessageBody();
+                html = html.Replace(Environment.NewLine, "<br/>");
+                body.HtmlBody = html;
+                message.Body = body.ToMessageBody();
 
                 client.Send(message);
                 client.Disconnect(true);
@@ -212,24 +209,24 @@ namespace TeltaVel.Classes
                 var message = new MimeMessage();
                 message.From.Add(new MailboxAddress(MySettings.Instance.MailFrom, MySettings.Instance.MailFrom));
                 // Each comma-separated piece is parsed as one recipient, and empty pieces are dropped.
-                foreach(string destin in destination.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                foreach(string recipient in destination.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    message.To.Add(MailboxAddress.Parse(destin.Trim()));
+                    message.To.Add(MailboxAddress.Parse(recipient.Trim()));
                 }
                 // Carbon copies go out as Bcc, and empty pieces are dropped.
-                foreach(string dest in MySettings.Instance.MailCarbonCopy.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                foreach(string carbonCopy in MySettings.Instance.MailCarbonCopy.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    message.Bcc.Add(MailboxAddress.Parse(dest));
+                    message.Bcc.Add(MailboxAddress.Parse(carbonCopy));
                 }
                 message.Subject = subj;
-                var bbodu = new BodyBuilder();
-                bbodu.TextBody = mesg;
-                bbodu.HtmlBody = emailHtml;
+                var body = new BodyBuilder();
+                body.TextBody = mesg;
+                body.HtmlBody = emailHtml;
                 // Attachment with the file path + creating and/or changing the attachment for what type of file 
                 // that it is.
-                bbodu.Attachments.Add(file);
+                body.Attachments.Add(file);
                
-                message.Body = bbodu.ToMessageBody();
+                message.Body = body.ToMessageBody();
 
                 client.Send(message);
                 client.Disconnect(true);

@@ -27,8 +27,6 @@ namespace TeltaVel.Classes
             try
             {
 #pragma warning disable CA1416 // Validate platform compatibility
-                var dir = new DirectoryInfo(Path.GetDirectoryName(_lockFilePath));
-
                 // DeleteOnClose removes the file when the stream is disposed, so a normal exit
                 // leaves no lock file. A second call reuses the stream already held.
                 if (_stream == null)

@@ -9,9 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using TeltaVel.Classes;
 using TeltaVel.Server.TemplateMaker;
-using TeltaVel.Classes;
 using Image = System.Windows.Controls.Image;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using VerticalAlignment = System.Windows.VerticalAlignment;
@@ -278,7 +276,7 @@ namespace TeltaVel.Classes
       else
         lbl.Content = r.getContent;
 
-      lbl.FontSize = (double)template.fontSize.Value;
+      lbl.FontSize = template.fontSize.Value;
 
       lbl.FontFamily = getFont(template.fontFamily);
 

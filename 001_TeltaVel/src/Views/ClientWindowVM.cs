@@ -141,9 +141,9 @@ namespace TeltaVel.Views
             {
                 await Task.Run(() =>
                 {
-                    var client = new checkVatPortTypeClient();
-                    client.checkVat(ref country, ref number, out valid, out name, out address);
-                    client.Close();
+                    var viesClient = new checkVatPortTypeClient();
+                    viesClient.checkVat(ref country, ref number, out valid, out name, out address);
+                    viesClient.Close();
                 });
             }
             catch (Exception)
