@@ -78,18 +78,18 @@ namespace TeltaVel
 
     private void btnBrowseClick(object sender, RoutedEventArgs e)
     {
-      var fileSelector = new VistaFolderBrowserDialog();
-      fileSelector.SelectedPath = MySettings.Instance.BackupLastFolder; 
+      var folderDialog = new VistaFolderBrowserDialog();
+      folderDialog.SelectedPath = MySettings.Instance.BackupLastFolder; 
 
-      var r = fileSelector.ShowDialog();
+      var result = folderDialog.ShowDialog();
 
       // When the dialog is cancelled, the current path is left unchanged.
-      if (r == null)
+      if (result == null)
         return;
 
-      if(r.HasValue&&r.Value)
+      if(result.HasValue&&result.Value)
       {
-        _view.FilePath = fileSelector.SelectedPath;
+        _view.FilePath = folderDialog.SelectedPath;
       }
     }
   }

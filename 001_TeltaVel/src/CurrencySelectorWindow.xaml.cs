@@ -33,32 +33,32 @@ namespace TeltaVel
         {
             // The selection is copied first because removing items from the bound collection
             // changes SelectedItems while it is being read.
-            string[] objs = new string[lstAvailable.SelectedItems.Count];
-            lstAvailable.SelectedItems.CopyTo(objs, 0);
-            foreach (string obj in objs)
+            string[] codes = new string[lstAvailable.SelectedItems.Count];
+            lstAvailable.SelectedItems.CopyTo(codes, 0);
+            foreach (string code in codes)
             {
-                _obsSelected.Add(obj);
+                _obsSelected.Add(code);
             }
 
-            foreach (string obj in objs)
+            foreach (string code in codes)
             {
-                _obsAvailable.Remove(obj);
+                _obsAvailable.Remove(code);
             }
         }
 
         private void button_Copy_Click(object sender, RoutedEventArgs e)
         {
-            string[] objs = new string[lstSelected.SelectedItems.Count];
-            lstSelected.SelectedItems.CopyTo(objs, 0);
+            string[] codes = new string[lstSelected.SelectedItems.Count];
+            lstSelected.SelectedItems.CopyTo(codes, 0);
             // Codes moved back go to the end of the list, so it is no longer alphabetical.
-            foreach (string obj in objs)
+            foreach (string code in codes)
             {
-                _obsAvailable.Add(obj);
+                _obsAvailable.Add(code);
             }
 
-            foreach (string obj in objs)
+            foreach (string code in codes)
             {
-                _obsSelected.Remove(obj);
+                _obsSelected.Remove(code);
             }
         }
 

@@ -33,10 +33,10 @@ namespace TeltaVel
             {
                 _view.CurrentStep = 0;
                 _view.TotalSteps = 1;
-                int migs = dbMigration.GetNumberOfMigrations();
+                int migrationCount = dbMigration.GetNumberOfMigrations();
                 // One extra step for the backup, e.g. 3 pending migrations give a progress maximum of
                 // 4.
-                _view.TotalSteps = migs + 1; // add 1 step for the data bkp
+                _view.TotalSteps = migrationCount + 1; // add 1 step for the data bkp
                 string destdir = MySettings.Instance.BackupLastFolder;
                 if (!Directory.Exists(destdir))
                 {

@@ -34,16 +34,16 @@ namespace TeltaVel
         /// </summary>
         public Dictionary<string, string> GetColorReplaces()
         {
-            var d = new Dictionary<string, string>();
+            var replaces = new Dictionary<string, string>();
             foreach (var replacerModel in ViewModel.Colors)
             {
                 if (!replacerModel.ColorFrom.Equals(replacerModel.ColorTo))
                 {
-                    d.Add(replacerModel.ColorFrom, replacerModel.ColorTo);
+                    replaces.Add(replacerModel.ColorFrom, replacerModel.ColorTo);
                 }
             }
 
-            return d;
+            return replaces;
         }
 
         private void btnOkClick(object sender, RoutedEventArgs e)

@@ -16,10 +16,8 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using TeltaVel.Classes;
 using TeltaVel.Views;
-using TeltaVel.Classes;
 using TeltaVel.Lib.TemplateMaker;
 using TeltaVel.Server.TemplateMaker;
-using TeltaVel.Views;
 using MahApps.Metro.Controls;
 using Microsoft.Win32;
 using WPFLocalizeExtension.Extensions;
@@ -79,10 +77,10 @@ namespace TeltaVel
         {
 
 
-            TeltaVel.CompanyInfoWindow companyTemplateWindow = new TeltaVel.CompanyInfoWindow();
-            companyTemplateWindow.uc.ViewModel.Load(TeltaVel.Classes.MySettings.Instance.MyCompany);
-            if (companyTemplateWindow.ShowDialog() != true) return;
-            MyCompanyInfoModel myCompany = companyTemplateWindow.uc.ViewModel.Save();
+            TeltaVel.CompanyInfoWindow companyInfoWindow = new TeltaVel.CompanyInfoWindow();
+            companyInfoWindow.uc.ViewModel.Load(TeltaVel.Classes.MySettings.Instance.MyCompany);
+            if (companyInfoWindow.ShowDialog() != true) return;
+            MyCompanyInfoModel myCompany = companyInfoWindow.uc.ViewModel.Save();
 
             TeltaVel.TemplateSelector templateSelectorWindow = new TeltaVel.TemplateSelector();
             if (templateSelectorWindow.ShowDialog() != true) return;
@@ -324,10 +322,10 @@ namespace TeltaVel
                 if (_isDragging)
                 {
                     Point position = Mouse.GetPosition(A4);
-                    double X = (Math.Round(position.Y - (_startPoint.Y - _originalTop)));
-                    double Y = (Math.Round(position.X - (_startPoint.X - _originalLeft)));
-                    ViewModel.Y = X;
-                    ViewModel.X = Y;
+                    double top = (Math.Round(position.Y - (_startPoint.Y - _originalTop)));
+                    double left = (Math.Round(position.X - (_startPoint.X - _originalLeft)));
+                    ViewModel.Y = top;
+                    ViewModel.X = left;
                     
                 }
             }
@@ -415,8 +413,8 @@ namespace TeltaVel
             
             TeltaVel.RectangleEditWindow rectangleEditWindow = new TeltaVel.RectangleEditWindow();
             rectangleEditWindow.Owner = this;
-            rectangleEditWindow.ViewModel.BorderColor = Color.FromRgb(0, 0, 0);
-            rectangleEditWindow.ViewModel.FillColor = Color.FromRgb(255, 255, 255);
+            rectangleEditWindow.ViewModel.BorderColor = Colors.Black;
+            rectangleEditWindow.ViewModel.FillColor = Colors.White;
             if (rectangleEditWindow.ShowDialog() == true)
             {
                 FactureTemplateElementDesign design = new FactureTemplateElementDesign();
@@ -481,7 +479,6 @@ namespace TeltaVel
                 design.fontWeight = "normal";
                 if (texteditWindow.ViewModel.isBold) { design.fontWeight = "bold"; }
                 
-                design.content = texteditWindow.ViewModel.Text;
                 design.fontColor = Templater.colorToString(texteditWindow.ViewModel.FontColor);
 
                 design.textAlign = "left";

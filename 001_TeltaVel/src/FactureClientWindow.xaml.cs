@@ -33,15 +33,15 @@ namespace TeltaVel
 
         private void btnLoad_Click(object sender, RoutedEventArgs e)
         {
-            var clientselect = new ClientSelector();
+            var clientSelector = new ClientSelector();
             // Preselects the current client in the selector.
-            clientselect.ViewModel.SelectedClient = ViewModel.Client;
-            bool? result = clientselect.ShowDialog();
+            clientSelector.ViewModel.SelectedClient = ViewModel.Client;
+            bool? result = clientSelector.ShowDialog();
 
             if (result == true)
             {
                 //load client
-                ViewModel.Client = clientselect.ViewModel.SelectedClient;
+                ViewModel.Client = clientSelector.ViewModel.SelectedClient;
             }
         }
 
@@ -68,34 +68,34 @@ namespace TeltaVel
         private void btnSaveClient_Click(object sender, RoutedEventArgs e)
         {
             Client c = ViewModel.GetUpdatedClient();
-            Client c2 = DB.GetClientByRef(c.refClient);
-            Client c3 = DB.GetClientByName(c.Name);
+            Client clientWithSameRef = DB.GetClientByRef(c.refClient);
+            Client clientWithSameName = DB.GetClientByName(c.Name);
 
             // Reference and name point to the same record, so that record is overwritten.
-            if (c3 != null && c2 != null && (c3.Id == c2.Id))
+            if (clientWithSameName != null && clientWithSameRef != null && (clientWithSameName.Id == clientWithSameRef.Id))
             {
                 if (MessageBox.Show(MyUtils.GetText("dgClientOverwrite"), MyUtils.GetText("dgClientOverwriteTitle"),
                                 MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.OK)
                 {
-                    c.Id = c2.Id;
+                    c.Id = clientWithSameRef.Id;
                     DB.SaveClient(c);
                     MessageBox.Show(MyUtils.GetText("dgClientSaved"));
                 }
             }
             else
-            if (c2 != null)
+            if (clientWithSameRef != null)
             {
                 // The reference matches an existing client, whatever the name lookup found, so
                 // that client's Id is reused and its record overwritten.
-                if (MessageBox.Show(string.Format(MyUtils.GetText("dgClientRefOverwrite"), c2.Name), MyUtils.GetText("dgClientRefOverwriteTitle"),
+                if (MessageBox.Show(string.Format(MyUtils.GetText("dgClientRefOverwrite"), clientWithSameRef.Name), MyUtils.GetText("dgClientRefOverwriteTitle"),
                                     MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.OK)
                 {
-                    c.Id = c2.Id;
+                    c.Id = clientWithSameRef.Id;
                     DB.SaveClient(c);
                     MessageBox.Show(MyUtils.GetText("dgClientSaved"));
                 }
             }
-            else if (c3 != null)
+            else if (clientWithSameName != null)
             {
                 // Only the name matches, so the client is saved with its own Id rather than the
                 // existing one's.

@@ -14,7 +14,6 @@ namespace TeltaVel
         public FactureProduitWindow()
         {
             InitializeComponent();
-            InitializeComponent();
             // The as-cast leaves ViewModel null if the XAML DataContext is not a FactureProduitVM.
             ViewModel = DataContext as FactureProduitVM;
 
@@ -42,7 +41,7 @@ namespace TeltaVel
             var abox = sender as AutoCompleteBox;
             // One suggestion per distinct name and price pair: three saved "Widget" lines at 10
             // and one at 12 give two suggestions.
-            var suggestions = DB.SearchProduits((sender as AutoCompleteBox).Text)
+            var suggestions = DB.SearchProduits(abox.Text)
                 .GroupBy(a => new
                 {
                     a.Name,

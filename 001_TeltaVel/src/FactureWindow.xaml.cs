@@ -251,7 +251,6 @@ namespace TeltaVel
         
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
-            MyUtils.GetText("txtDeleteWarning");
             if (MessageBox.Show(MyUtils.GetText("txtDeleteWarning"), MyUtils.GetText("txtDeleteWarningTitle"), MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.No)
                 return;
 

@@ -45,7 +45,7 @@ namespace TeltaVel
             // Each placeholder is replaced everywhere it occurs and the others are left as typed,
             // so "{{TYPE}} {{REF}}" becomes the document type text, a space and the reference. The
             // date uses the current culture's short format.
-            return ((string)template.Clone())
+            return template
                     .Replace("{{TYPE}}", MyUtils.GetDocumentType(f.Type))
                     .Replace("{{REF}}", f.RefFacture)
                     .Replace("{{CLIENT}}", f.Name)
@@ -55,8 +55,8 @@ namespace TeltaVel
         
         private async void btnSendClick(object sender, RoutedEventArgs e)
         {
-            bool succ = false;
-            // The send runs off the UI thread; succ is only read after the await completes.
+            bool sent = false;
+            // The send runs off the UI thread; sent is only read after the await completes.
             await Task.Factory.StartNew(() =>
             {
                 try
@@ -64,7 +64,7 @@ namespace TeltaVel
                     _view.isBusy = true;
                     MyUtils.SendEmail(Facture, _view.SendTo, _view.Subject, _view.Message);                    
                     MessageBox.Show("OK");
-                    succ = true;
+                    sent = true;
                 }
                 catch (Exception)
                 {
@@ -75,7 +75,7 @@ namespace TeltaVel
 
             // The window closes only after a successful send, so a failure keeps the edited
             // subject and message.
-            if (succ)
+            if (sent)
             {
                 Close();
             }

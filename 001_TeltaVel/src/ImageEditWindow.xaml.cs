@@ -52,14 +52,14 @@ namespace TeltaVel
         /// </summary>
         private void btnChangeClick(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog pic = new OpenFileDialog();
-            pic.DefaultExt = ".png";
-            pic.Filter = "Image Files |*.jpg;*.jpeg;*.png;*.gif;*.bmp";
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.DefaultExt = ".png";
+            dialog.Filter = "Image Files |*.jpg;*.jpeg;*.png;*.gif;*.bmp";
 
-            if (pic.ShowDialog() == true)
+            if (dialog.ShowDialog() == true)
             {
 
-                System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(pic.FileName));
+                System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(dialog.FileName));
                 ViewModel.Image = bitmapImage;
             }
         }

@@ -45,7 +45,6 @@ namespace TeltaVel
             // Double-clicking empty space leaves no selection, and then nothing opens.
             if (ViewModel.SelectedFacture == null) return;
 
-            factureWindow.Owner = this;
             factureWindow.LoadFacture(ViewModel.SelectedFacture);
 
             factureWindow.Show();

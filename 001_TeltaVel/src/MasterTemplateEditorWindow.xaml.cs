@@ -63,13 +63,13 @@ namespace TeltaVel
 
                 //refresh list
 
-                var selecTemp = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
+                var selectedTemplate = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
                 // Removing and reinserting at the same index makes the collection raise change
                 // notifications, so the row shows the new preview in the same position.
-                var selectIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selecTemp);
-                this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selecTemp);
-                this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectIndex, selecTemp);
-                this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selecTemp;
+                var selectedIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selectedTemplate);
+                this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selectedTemplate);
+                this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectedIndex, selectedTemplate);
+                this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selectedTemplate;
             }
         }
 
@@ -83,50 +83,50 @@ namespace TeltaVel
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            var stmp = new FactoryTemplate();
-            stmp.JSON = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate.JSON.Clone() as string;
+            var templateCopy = new FactoryTemplate();
+            templateCopy.JSON = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate.JSON.Clone() as string;
             // Clone on a byte array gives a separate copy, so the new template does not share its
             // preview buffer with the source.
-            stmp.PreviewImage = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate.PreviewImage.Clone() as byte[];
+            templateCopy.PreviewImage = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate.PreviewImage.Clone() as byte[];
 
-            System.IO.File.WriteAllBytes("test2.png", stmp.PreviewImage);
+            System.IO.File.WriteAllBytes("test2.png", templateCopy.PreviewImage);
 
-            this.TemplateSelectorUserControl.ViewModel.Templates.Add(stmp);
+            this.TemplateSelectorUserControl.ViewModel.Templates.Add(templateCopy);
         }
 
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
-            var selecTemp = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
-            var selectIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selecTemp);
+            var selectedTemplate = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
+            var selectedIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selectedTemplate);
 
             // Index 0 is already at the top, and -1 means nothing selected or not in the list.
             // Both leave the order unchanged.
-            if (selectIndex <= 0) return;
+            if (selectedIndex <= 0) return;
 
-            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selecTemp);
-            this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectIndex-1, selecTemp);
+            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selectedTemplate);
+            this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectedIndex-1, selectedTemplate);
             // Selected again after the move so the moved template stays selected.
-            this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selecTemp;
+            this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selectedTemplate;
         }
 
         private void Button_Click_4(object sender, RoutedEventArgs e)
         {
-            var selecTemp = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
-            var selectIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selecTemp);
+            var selectedTemplate = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
+            var selectedIndex = this.TemplateSelectorUserControl.ViewModel.Templates.IndexOf(selectedTemplate);
 
             // The last item cannot move down. With 3 templates, only indices 0 and 1 move.
-            if (selectIndex < 0 || selectIndex >= this.TemplateSelectorUserControl.ViewModel.Templates.Count - 1) return;
+            if (selectedIndex < 0 || selectedIndex >= this.TemplateSelectorUserControl.ViewModel.Templates.Count - 1) return;
 
-            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selecTemp);
-            this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectIndex + 1, selecTemp);
-            this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selecTemp;
+            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selectedTemplate);
+            this.TemplateSelectorUserControl.ViewModel.Templates.Insert(selectedIndex + 1, selectedTemplate);
+            this.TemplateSelectorUserControl.ViewModel.SelectedTemplate = selectedTemplate;
         }
 
         private void Button_Click_5(object sender, RoutedEventArgs e)
         {
-            var selecTemp = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
+            var selectedTemplate = this.TemplateSelectorUserControl.ViewModel.SelectedTemplate;
             // Removing null or an item not in the list returns false and changes nothing.
-            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selecTemp);
+            this.TemplateSelectorUserControl.ViewModel.Templates.Remove(selectedTemplate);
         }
     }
 }

@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using TeltaVel.API;
 using TeltaVel.Classes;
-using TeltaVel;
-using TeltaVel.Classes;
 using Squirrel;
 using WPFLocalizeExtension.Engine;
 using TeltaVel.dbUpdates;
@@ -111,16 +109,16 @@ namespace TeltaVel
                         Current.Shutdown();
                         return;
                     }
-                    var etw = new EditTemplateWindow();
-                    etw.templater.load(MySettings.Instance.MyTemplateJSON);
-                    if (etw.ShowDialog() == true)
+                    var editTemplateWindow = new EditTemplateWindow();
+                    editTemplateWindow.templater.load(MySettings.Instance.MyTemplateJSON);
+                    if (editTemplateWindow.ShowDialog() == true)
                     {
-                        MySettings.Instance.MyTemplateJSON = etw.templater.save();
+                        MySettings.Instance.MyTemplateJSON = editTemplateWindow.templater.save();
                         MySettings.Instance.SaveSettings();
                         // Export runs off the UI thread so the window stays responsive.
                         await Task.Run(() =>
                         {
-                            etw.templater.export();
+                            editTemplateWindow.templater.export();
                         });
                     }
 
@@ -229,14 +227,14 @@ namespace TeltaVel
             {
                 Exception ex = (Exception)e.ExceptionObject;
 
-                string consumed2 = Logger.LogError(ex);
+                string logLine = Logger.LogError(ex);
 
                 MessageBox.Show(MyUtils.GetText("txtCrash") + "\n\nError:\n" + ex.Message, "Fatal Error", MessageBoxButton.OK, MessageBoxImage.Error);
 
                 Process.Start(new ProcessStartInfo
                 {
                     FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CallatorBugReporter.exe"),
-                    Arguments = consumed2
+                    Arguments = logLine
                 });
                 
             }

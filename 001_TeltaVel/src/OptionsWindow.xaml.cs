@@ -129,15 +129,15 @@ namespace TeltaVel
         /// </summary>
         private async void btnTemplateClick(object sender, RoutedEventArgs e)
         {
-            var etw = new EditTemplateWindow { Owner = this };
-            etw.templater.load(MySettings.Instance.MyTemplateJSON);
-            if (etw.ShowDialog() == true)
+            var editTemplateWindow = new EditTemplateWindow { Owner = this };
+            editTemplateWindow.templater.load(MySettings.Instance.MyTemplateJSON);
+            if (editTemplateWindow.ShowDialog() == true)
             {
-                MySettings.Instance.MyTemplateJSON = etw.templater.save();
+                MySettings.Instance.MyTemplateJSON = editTemplateWindow.templater.save();
                 MySettings.Instance.SaveSettings();
                 await Task.Run(() =>
                 {
-                    etw.templater.export();
+                    editTemplateWindow.templater.export();
                 });
             }
         }

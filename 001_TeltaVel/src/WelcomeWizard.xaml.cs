@@ -14,7 +14,6 @@ using TeltaVel.Views;
 using TeltaVel.Lib.TemplateMaker;
 using TeltaVel.Server.TemplateMaker;
 using System.Windows.Media;
-using TeltaVel.Classes;
 using TeltaVel.UserControls;
 
 
@@ -69,10 +68,10 @@ namespace TeltaVel
                 // returns null.
                 if (!string.IsNullOrEmpty(MySettings.Instance.MyTemplateJSON))
                 {
-                    var intro = this.Wizard.Items.OfType<WizardPage>().FirstOrDefault(a => a.Name.Equals("SendEmails"));
+                    var emailPage = this.Wizard.Items.OfType<WizardPage>().FirstOrDefault(a => a.Name.Equals("SendEmails"));
                     var last = this.Wizard.Items.OfType<WizardPage>().FirstOrDefault(a => a.Name.Equals("LastPage"));
-                    intro.NextPage = last;
-                    last.PreviousPage = intro;
+                    emailPage.NextPage = last;
+                    last.PreviousPage = emailPage;
                 }
             }
         }
@@ -170,9 +169,8 @@ namespace TeltaVel
                 // details. Otherwise the saved JSON is reused as it is.
                 if (string.IsNullOrEmpty(MySettings.Instance.MyTemplateJSON))
                 {
-                    var t = TemplateSelectorUserControl.ViewModel.SelectedTemplate.JSON;
-                    t = Templater.Translate(t);
-                    template = FactoryTemplate.ApplyCompanyInfo(t, CompanyInfo);
+                    var json = Templater.Translate(TemplateSelectorUserControl.ViewModel.SelectedTemplate.JSON);
+                    template = FactoryTemplate.ApplyCompanyInfo(json, CompanyInfo);
                 }
                 else
                 {
@@ -215,7 +213,6 @@ namespace TeltaVel
             MySettings.Instance.MailServer = mailVM.MailServer;
             MySettings.Instance.MailServerPort = mailVM.MailServerPort;
             MySettings.Instance.MailServerSsl = mailVM.MailServerSsl;
-            MySettings.Instance.MailUseExternalApp = mailVM.MailUseExternalApp;
             MySettings.Instance.MailUsername = mailVM.MailUsername;
             MySettings.Instance.MailFrom = mailVM.MailFrom;
 

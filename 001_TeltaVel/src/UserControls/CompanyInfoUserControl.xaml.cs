@@ -25,10 +25,10 @@ namespace TeltaVel.UserControls
         /// </summary>
         private void btnLogoClick(object sender, RoutedEventArgs e)
         {
-            var pic = new OpenFileDialog { Filter = "Image Files |*.png;*.jpg;*.jpeg" };
-            if (pic.ShowDialog() == true)
+            var dialog = new OpenFileDialog { Filter = "Image Files |*.png;*.jpg;*.jpeg" };
+            if (dialog.ShowDialog() == true)
             {
-                ViewModel.Image = File.ReadAllBytes(pic.FileName);
+                ViewModel.Image = File.ReadAllBytes(dialog.FileName);
             }
         }
     }
