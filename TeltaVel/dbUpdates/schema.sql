@@ -1,6 +1,6 @@
 -- The tables of facturation.db as DB.cs reads and writes them (schema version dbMigration.LatestVersion).
 -- dbMigration adds from here whatever table or column a database lacks. The shipped empty database is
--- made from it (in 001_TeltaVel/src):
+-- made from it (in TeltaVel):
 --   sqlite3 -cmd "PRAGMA page_size=1024" facturation.db < dbUpdates/schema.sql
 --   sqlite3 facturation.db "INSERT INTO Settings (Name, Value) VALUES ('Version', '1')"
 -- Numbers are REAL or INTEGER so that they come back as numbers whatever the user's culture.
