@@ -26,15 +26,7 @@ namespace TeltaVel
             _view = DataContext as OptionsWindowVM;
             _view.Load(MySettings.Instance);
 
-            var mail = EmailConfig.getViewModel();
-            mail.EmailAuthentificationType = (int)MySettings.Instance.MailOAuth2System;
-            mail.MailServer = MySettings.Instance.MailServer;
-            mail.MailServerPort = MySettings.Instance.MailServerPort;
-            mail.MailServerSsl = MySettings.Instance.MailServerSsl;
-            mail.MailUsername = MySettings.Instance.MailUsername;
-            mail.MailPassword = MySettings.Instance.MailPassword;
-            mail.MailFrom = MySettings.Instance.MailFrom;
-            mail.MailUseExternalApp = MySettings.Instance.MailUseExternalApp;
+            EmailConfig.getViewModel().Load(MySettings.Instance);
         }
 
         private void btnBrowsePDFClick(object sender, RoutedEventArgs e)
@@ -52,15 +44,7 @@ namespace TeltaVel
         private void btnSaveClick(object sender, RoutedEventArgs e)
         {
             _view.Save(MySettings.Instance);
-            var mail = EmailConfig.getViewModel();
-            MySettings.Instance.MailOAuth2System = (MySettings.OAuth2System)mail.EmailAuthentificationType;
-            MySettings.Instance.MailServer = mail.MailServer;
-            MySettings.Instance.MailServerPort = mail.MailServerPort;
-            MySettings.Instance.MailServerSsl = mail.MailServerSsl;
-            MySettings.Instance.MailUsername = mail.MailUsername;
-            MySettings.Instance.MailPassword = mail.MailPassword;
-            MySettings.Instance.MailFrom = mail.MailFrom;
-            MySettings.Instance.MailUseExternalApp = mail.MailUseExternalApp;
+            EmailConfig.getViewModel().Save(MySettings.Instance);
             MySettings.Instance.SaveSettings();
 
             LocalizeDictionary.Instance.Culture = CultureInfo.GetCultureInfo(MySettings.Instance.Language);

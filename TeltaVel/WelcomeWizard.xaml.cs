@@ -53,15 +53,7 @@ namespace TeltaVel
                 _view.Serial = MySettings.Instance.Serial;
                 _view.TauxTVA = MySettings.Instance.TauxTVA;
                 InfoUserControl.ViewModel.Load(MySettings.Instance.MyCompany);
-                var mailVM = EmailConfigUserControl.getViewModel();
-                mailVM.EmailAuthentificationType = (int)MySettings.Instance.MailOAuth2System;
-                mailVM.MailFrom = MySettings.Instance.MailFrom;
-                mailVM.MailPassword = MySettings.Instance.MailPassword;
-                mailVM.MailServerPort = MySettings.Instance.MailServerPort;
-                mailVM.MailServer = MySettings.Instance.MailServer;
-                mailVM.MailServerSsl = MySettings.Instance.MailServerSsl;
-                mailVM.MailUseExternalApp = MySettings.Instance.MailUseExternalApp;
-                mailVM.MailUsername = MySettings.Instance.MailUsername;
+                EmailConfigUserControl.getViewModel().Load(MySettings.Instance);
                 // With a template already saved, the company and template pages are skipped. The
                 // e-mail page is linked to the last page in both directions, so Back skips them
                 // too. The names must match the x:Name values in the XAML, or FirstOrDefault
@@ -206,15 +198,7 @@ namespace TeltaVel
             MySettings.Instance.MyCompany = CompanyInfo;
             MySettings.Instance.MyTemplateJSON = template.WriteJson();
 
-            var mailVM = EmailConfigUserControl.getViewModel();
-            MySettings.Instance.MailOAuth2System = (MySettings.OAuth2System)mailVM.EmailAuthentificationType;
-            MySettings.Instance.MailUseExternalApp = mailVM.MailUseExternalApp;
-            MySettings.Instance.MailPassword = mailVM.MailPassword;
-            MySettings.Instance.MailServer = mailVM.MailServer;
-            MySettings.Instance.MailServerPort = mailVM.MailServerPort;
-            MySettings.Instance.MailServerSsl = mailVM.MailServerSsl;
-            MySettings.Instance.MailUsername = mailVM.MailUsername;
-            MySettings.Instance.MailFrom = mailVM.MailFrom;
+            EmailConfigUserControl.getViewModel().Save(MySettings.Instance);
 
             MySettings.Instance.Register(_view.Serial, _view.SerialIsDemo);
 

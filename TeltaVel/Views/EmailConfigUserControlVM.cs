@@ -1,12 +1,14 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using TeltaVel.Annotations;
+using TeltaVel.Classes;
 
 namespace TeltaVel.Views
 {
     /// <summary>
     /// The mail account settings edited by EmailConfigUserControl. EmailAuthentificationType is
-    /// the MySettings.OAuth2System value as an int (plain SMTP or Gmail).
+    /// the MySettings.OAuth2System value as an int (plain SMTP or Gmail). Load copies them from
+    /// MySettings, Save back into it.
     /// </summary>
     public class EmailConfigUserControlVM : INotifyPropertyChanged
     {
@@ -105,6 +107,30 @@ namespace TeltaVel.Views
                 _mailUseExternalApp = value;
                 OnPropertyChanged();
             }
+        }
+
+        public void Load(MySettings s)
+        {
+            EmailAuthentificationType = (int)s.MailOAuth2System;
+            MailServer = s.MailServer;
+            MailServerPort = s.MailServerPort;
+            MailServerSsl = s.MailServerSsl;
+            MailUsername = s.MailUsername;
+            MailPassword = s.MailPassword;
+            MailFrom = s.MailFrom;
+            MailUseExternalApp = s.MailUseExternalApp;
+        }
+
+        public void Save(MySettings s)
+        {
+            s.MailOAuth2System = (MySettings.OAuth2System)EmailAuthentificationType;
+            s.MailServer = MailServer;
+            s.MailServerPort = MailServerPort;
+            s.MailServerSsl = MailServerSsl;
+            s.MailUsername = MailUsername;
+            s.MailPassword = MailPassword;
+            s.MailFrom = MailFrom;
+            s.MailUseExternalApp = MailUseExternalApp;
         }
 
         [NotifyPropertyChangedInvocator]
